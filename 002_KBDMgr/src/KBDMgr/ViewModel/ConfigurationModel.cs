@@ -8,7 +8,6 @@ using System.Windows.Forms.VisualStyles;
 using System.Xml.Serialization;
 
 using KBDMgr.Properties;
-using KBDMgr.Model;
 #pragma warning disable 618
 
 namespace KBDMgr.ViewModel

@@ -1,6 +1,6 @@
 using AppSelDlg.Model;
+using Evritra.Modern.Contracts.KBDManager;
 using KBDMgr.Properties;
-using KBDMgr.Utilities;
 using KBDMgr.View;
 using Sections.KeyboardManager.Model;
 using System;
@@ -363,7 +363,7 @@ namespace KBDMgr.ViewModel
 
                 //get settings
 
-                bSuccess = await KBDManagerDataModel.Instance.GetKBDManagerSettings();
+                await KBDManagerDataModel.Instance.GetKBDManagerSettings();
                 // These read the values fetched by GetKBDManagerSettings, so they must follow it.
                 if (KBDManagerDataModel.Instance.TopRowFunctionControl)
                     InitFunctionStates();
@@ -676,9 +676,9 @@ namespace KBDMgr.ViewModel
                         HideContentDialogAction();
                         StartUpdateUI();
                         // Reverts the toggle the user made. It runs under the update flag so the
-                        // setter does not reopen the confirm dialog. Any value other than DISABLE
-                        // becomes DISABLE.
-                        SelectedSwapFunction = SelectedSwapFunction == SwapFunction.DISABLE ? SwapFunction.ENABLE : SwapFunction.DISABLE;
+                        // setter does not reopen the confirm dialog. Any value other than Off
+                        // becomes Off.
+                        SelectedSwapFunction = SelectedSwapFunction == SwapFunction.Off ? SwapFunction.On : SwapFunction.Off;
                         FinishUpdateUI();
                     }
                 }));
@@ -1203,16 +1203,16 @@ namespace KBDMgr.ViewModel
 
         /// <summary>
         /// Runs under the update lock, so the setters below only update the view. The meaning of
-        /// FnLockEnableButton depends on the primary function. With ENABLE, Fn lock on gives 0.
-        /// With DISABLE, Fn lock on gives 1. LockFnLock applies the inverse mapping, so the two
+        /// FnLockEnableButton depends on the primary function. With F1F12Function, Fn lock on gives 0.
+        /// With IconFunction, Fn lock on gives 1. LockFnLock applies the inverse mapping, so the two
         /// must change together.
         /// </summary>
         private void InitFunctionStates()
         {
-            SelectedPrimaryFunction = KBDManagerDataModel.Instance.PrimaryFunction ? PrimaryFunction.ENABLE : PrimaryFunction.DISABLE;
-            SelectedStickKeyFunction = KBDManagerDataModel.Instance.FnStickKey ? StickKeyFunction.STICKY : StickKeyFunction.NORMAL;
+            SelectedPrimaryFunction = KBDManagerDataModel.Instance.PrimaryFunction ? PrimaryFunction.F1F12Function : PrimaryFunction.IconFunction;
+            SelectedStickKeyFunction = KBDManagerDataModel.Instance.FnStickKey ? StickKeyFunction.StickKey : StickKeyFunction.Normal;
 
-            if (SelectedPrimaryFunction == PrimaryFunction.ENABLE)
+            if (SelectedPrimaryFunction == PrimaryFunction.F1F12Function)
             {
 
                 FnLockEnableButton = KBDManagerDataModel.Instance.FnFnLock ? 0 : 1;
@@ -1235,7 +1235,7 @@ namespace KBDMgr.ViewModel
         }
         private void InitSwapFunction()
         {
-            SelectedSwapFunction = KBDManagerDataModel.Instance.FnSwapFunction ? SwapFunction.ENABLE : SwapFunction.DISABLE;
+            SelectedSwapFunction = KBDManagerDataModel.Instance.FnSwapFunction ? SwapFunction.On : SwapFunction.Off;
         }
 
         private void InitUserDefinedKey(int selectedUDK = 0)
@@ -1249,12 +1249,13 @@ namespace KBDMgr.ViewModel
                 uDKInfoItem.UpdatedOngoing = true;
                 uDKInfoItem.UserDefinedKey = (int)info.ID;
 
-                // For FN_S and S, stored action types above AUI are shifted down by one. For
-                // example, a stored AUI + 1 is shown at index (int)AUI. The first else belongs to
-                // the inner if and the second to the outer one.
-                if ((uDKInfoItem.UserDefinedKey == (int)UserDefinedKeyInitializedFunctionEnum.FN_S) ||
-                        (uDKInfoItem.UserDefinedKey == (int)UserDefinedKeyInitializedFunctionEnum.S))
-                    if (info.SelectedActionType > Evritra.Modern.Contracts.KBDManager.UserDefinedKeyActionTypeEnum.AUI)
+                // For the Ctrl and Shift keys, stored action types above SEND_KEY_SEQUENCE are
+                // shifted down by one. For example, a stored INPUT_TEXT is shown at index
+                // (int)SEND_KEY_SEQUENCE. The first else belongs to the inner if and the second
+                // to the outer one.
+                if ((uDKInfoItem.UserDefinedKey == (int)UserDefinedKeyTypeEnum.USER_DEFINED_KEY_CTRL) ||
+                        (uDKInfoItem.UserDefinedKey == (int)UserDefinedKeyTypeEnum.USER_DEFINED_KEY_SHIFT))
+                    if (info.SelectedActionType > Evritra.Modern.Contracts.KBDManager.UserDefinedKeyOptionEnum.SEND_KEY_SEQUENCE)
                         uDKInfoItem.SelectedUserDefinedKeyActionType = (int)info.SelectedActionType - 1;
                     else
                         uDKInfoItem.SelectedUserDefinedKeyActionType = (int)(info.SelectedActionType);
@@ -1294,11 +1295,11 @@ namespace KBDMgr.ViewModel
             }
 
 
-            // Adds an unassigned placeholder (action type -1) for every ID from 0 up to INVALID
+            // Adds an unassigned placeholder (action type -1) for every ID from 0 up to MAX
             // that the data model did not return. Placeholders go after the loaded entries, so
             // list order follows load order rather than ID. GetAlreadyDefinedUDK relies on these
             // placeholders existing.
-            for (int i = 0; i < (int)UserDefinedKeyInitializedFunctionEnum.INVALID; ++i)
+            for (int i = 0; i < (int)UserDefinedKeyTypeEnum.MAX; ++i)
             {
                 if (UDKList.FirstOrDefault(j => j.UserDefinedKey == (int)i) == null)
                 {
@@ -1317,10 +1318,10 @@ namespace KBDMgr.ViewModel
             UDKList = _uDKList;
 
 
-            DefaultUDK = UDKList.FirstOrDefault(i => i.UserDefinedKey == (int)UserDefinedKeyInitializedFunctionEnum.FN_I);
+            DefaultUDK = UDKList.FirstOrDefault(i => i.UserDefinedKey == (int)UserDefinedKeyTypeEnum.USER_DEFINED_KEY);
 
-            // The advanced selection is the first assigned key among FN_S, SHIFT_ALT_ST and S, in
-            // that order. If none is assigned, FN_S at index 0 is used.
+            // The advanced selection is the first assigned key among Ctrl, Alt and Shift, in
+            // that order. If none is assigned, Ctrl at index 0 is used.
             UserDefinedKeyInfoViewModel result = null;
             int selectedIndex = 0;
             result = GetAlreadyDefinedUDK(ref selectedIndex);
@@ -1334,7 +1335,7 @@ namespace KBDMgr.ViewModel
             }
             else
             {
-                AdvancedUDK = UDKList.FirstOrDefault(i => i.UserDefinedKey == (int)UserDefinedKeyInitializedFunctionEnum.FN_S);
+                AdvancedUDK = UDKList.FirstOrDefault(i => i.UserDefinedKey == (int)UserDefinedKeyTypeEnum.USER_DEFINED_KEY_CTRL);
                 SelectedAdvancedUDKIndex = 0;
             }
         }
@@ -1347,21 +1348,21 @@ namespace KBDMgr.ViewModel
         private UserDefinedKeyInfoViewModel GetAlreadyDefinedUDK(ref int selectedIndex)
         {
             UserDefinedKeyInfoViewModel info = null;
-            UserDefinedKeyInfoViewModel udk1 = UDKList.FirstOrDefault(i => i.UserDefinedKey == (int)UserDefinedKeyInitializedFunctionEnum.FN_S);
+            UserDefinedKeyInfoViewModel udk1 = UDKList.FirstOrDefault(i => i.UserDefinedKey == (int)UserDefinedKeyTypeEnum.USER_DEFINED_KEY_CTRL);
             if (udk1.SelectedUserDefinedKeyActionType != -1)
             {
                 info = udk1;
                 selectedIndex = 1;
                 return info;
             }
-            UserDefinedKeyInfoViewModel udk2 = UDKList.FirstOrDefault(i => i.UserDefinedKey == (int)UserDefinedKeyInitializedFunctionEnum.SHIFT_ALT_ST);
+            UserDefinedKeyInfoViewModel udk2 = UDKList.FirstOrDefault(i => i.UserDefinedKey == (int)UserDefinedKeyTypeEnum.USER_DEFINED_KEY_ALT);
             if (udk2.SelectedUserDefinedKeyActionType != -1)
             {
                 info = udk2;
                 selectedIndex = 2;
                 return info;
             }
-            UserDefinedKeyInfoViewModel udk3 = UDKList.FirstOrDefault(i => i.UserDefinedKey == (int)UserDefinedKeyInitializedFunctionEnum.S);
+            UserDefinedKeyInfoViewModel udk3 = UDKList.FirstOrDefault(i => i.UserDefinedKey == (int)UserDefinedKeyTypeEnum.USER_DEFINED_KEY_SHIFT);
             if (udk3.SelectedUserDefinedKeyActionType != -1)
             {
                 info = udk3;
@@ -1385,7 +1386,7 @@ namespace KBDMgr.ViewModel
            
             if (forceSwap)
             {
-                bool enabled = m_selectedSwapFunction == SwapFunction.ENABLE;
+                bool enabled = m_selectedSwapFunction == SwapFunction.On;
                 if (await KBDManagerDataModel.Instance.SwapFnCtrlFunction(enabled))
                 {
                     contentDialogType = ContentDialogType.SwapFnCtrlRestartDialog;
@@ -1414,7 +1415,7 @@ namespace KBDMgr.ViewModel
         private async Task<bool> SelectPrimaryFunction()
         {
             
-            bool showNotification = await KBDManagerDataModel.Instance.SelectPrimaryFunction(m_selectedPrimaryFunction == PrimaryFunction.ENABLE);
+            bool showNotification = await KBDManagerDataModel.Instance.SelectPrimaryFunction(m_selectedPrimaryFunction == PrimaryFunction.F1F12Function);
 
             if (showNotification)
             {
@@ -1427,7 +1428,7 @@ namespace KBDMgr.ViewModel
 
                 PrimaryFunctionLoading = true;
 
-                if (SelectedPrimaryFunction == PrimaryFunction.ENABLE)
+                if (SelectedPrimaryFunction == PrimaryFunction.F1F12Function)
                 {
                     FnLockEnableButton = KBDManagerDataModel.Instance.FnFnLock ? 0 : 1;
                 }
@@ -1457,8 +1458,8 @@ namespace KBDMgr.ViewModel
         #region Stick Key
         private async Task<bool> EnableStickKey()
         {
-            // Any value other than NORMAL is sent as enabled.
-            return await KBDManagerDataModel.Instance.EnableStickKey(m_selectedStickKeyFunction != StickKeyFunction.NORMAL);
+            // Any value other than Normal is sent as enabled.
+            return await KBDManagerDataModel.Instance.EnableStickKey(m_selectedStickKeyFunction != StickKeyFunction.Normal);
         }
 
         #endregion
@@ -1466,14 +1467,14 @@ namespace KBDMgr.ViewModel
         #region Fn Lock
 
         /// <summary>
-        /// Inverse of the mapping in InitFunctionStates. For example, primary ENABLE with button 0
-        /// gives enabled = true, and primary DISABLE with button 0 gives enabled = false.
+        /// Inverse of the mapping in InitFunctionStates. For example, primary F1F12Function with button 0
+        /// gives enabled = true, and primary IconFunction with button 0 gives enabled = false.
         /// </summary>
         private async Task<bool> LockFnLock()
         {
             bool enabled = false;
 
-            if (SelectedPrimaryFunction == PrimaryFunction.ENABLE)
+            if (SelectedPrimaryFunction == PrimaryFunction.F1F12Function)
             {
                 enabled = (FnLockEnableButton == 0 ? true : false);
             }

@@ -3,7 +3,6 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Threading.Tasks;
 using Sections.KeyboardManager.Model;
-using Evritra.CloudPush.IPCService.Contracts;
 
 using Evritra.Modern.Contracts.KBDManager;
 
@@ -45,7 +44,7 @@ namespace KBDMgr.ViewModel
 
 		/// <summary>
 		/// Finds this key's entry, creating it if absent, records the chosen action type and stores
-		/// the value for actions that carry one. NONE and OPEN_FILE store no value but are still
+		/// the value for actions that carry one. NONE and LAUNCH_APPLICATION_FILE store no value but are still
 		/// saved.
 		/// </summary>
 		private async Task SetOption(UserDefinedKeyOptionEnum actionType, string value)
@@ -62,12 +61,12 @@ namespace KBDMgr.ViewModel
 			updateInfo.SelectedActionType = actionType;
 			// If no application has been chosen yet, the type is changed in memory only and
 			// nothing is saved.
-			if (actionType == UserDefinedKeyOptionEnum.OPEN_FILE &&
+			if (actionType == UserDefinedKeyOptionEnum.LAUNCH_APPLICATION_FILE &&
 				updateInfo.ApplicationFileDetail.Count == 0)
 				return;
 
 			if (actionType != UserDefinedKeyOptionEnum.NONE &&
-				actionType != UserDefinedKeyOptionEnum.OPEN_FILE)
+				actionType != UserDefinedKeyOptionEnum.LAUNCH_APPLICATION_FILE)
 			{
 				var option = updateInfo.ActionDetail.Find(i => i.EnumID == actionType);
 

@@ -6,8 +6,6 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using Microsoft.Win32;
-using KBDMgr.Utils;
-using KBDMgr.Constants;
 
 using Evritra.Modern.Contracts.KBDManager;
 
@@ -91,10 +89,10 @@ namespace KBDMgr.IMController.Agents
         {
             _launchFilInfo = new SelectFileInfo();
             // The startup cleanup walks only these four types.
-            udkTypeValues.Add(UserDefinedKeyTypeEnum.UDK_1.ToString());
-            udkTypeValues.Add(UserDefinedKeyTypeEnum.UDK_2.ToString());
-            udkTypeValues.Add(UserDefinedKeyTypeEnum.UDK_3.ToString());
-            udkTypeValues.Add(UserDefinedKeyTypeEnum.UDK_4.ToString());
+            udkTypeValues.Add(((int)UserDefinedKeyTypeEnum.USER_DEFINED_KEY).ToString());
+            udkTypeValues.Add(((int)UserDefinedKeyTypeEnum.USER_DEFINED_KEY_CTRL).ToString());
+            udkTypeValues.Add(((int)UserDefinedKeyTypeEnum.USER_DEFINED_KEY_ALT).ToString());
+            udkTypeValues.Add(((int)UserDefinedKeyTypeEnum.USER_DEFINED_KEY_SHIFT).ToString());
             
         }
         public static UserDefinedKeyAgent Instance
@@ -306,7 +304,7 @@ namespace KBDMgr.IMController.Agents
                                 settingActionType.value = udkActionType.ToString();
                                 udkType.UDKSettingsList.Items.Add(settingActionType);
 
-                                if (actionTypeEnum == UserDefinedKeyOptionEnum.LAUNCH_APPLICATION)
+                                if (actionTypeEnum == UserDefinedKeyOptionEnum.LAUNCH_APPLICATION_FILE)
                                 {
                                     // Update files for launch app
                                     FileList fileList = new FileList();
@@ -699,7 +697,7 @@ namespace KBDMgr.IMController.Agents
 
                         UserDefinedKeyOptionEnum actionType = (UserDefinedKeyOptionEnum)Convert.ToInt32(udkActionSetting.value);
 
-                        if (actionType == UserDefinedKeyOptionEnum.LAUNCH_APPLICATION)
+                        if (actionType == UserDefinedKeyOptionEnum.LAUNCH_APPLICATION_FILE)
                         {
                             // Without file info only the action type changes and existing files
                             // and parameter stay as they are.

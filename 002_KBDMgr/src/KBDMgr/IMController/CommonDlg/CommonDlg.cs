@@ -150,7 +150,7 @@ namespace KBDMgr.IMController.CommonDlg
                     _selectedFileInfo.Type = appSelDlg.SelectedAppType;
                     // Marked as an application only when it is a computer program and its path is
                     // also an executable.
-                    if ((_selectedFileInfo.Type == AppType.ComputerProgram) && ((new BaseUtilityAgent()).IsExecutable(_selectedFileInfo.FilePath)))
+                    if ((_selectedFileInfo.Type == AppType.Desktop) && ((new BaseUtilityAgent()).IsExecutable(_selectedFileInfo.FilePath)))
                     {
                         _selectedFileInfo.IsApplication = true;
                     }

@@ -11,7 +11,20 @@ dotnet build Projects.sln
 
 tmp=$(mktemp -d)
 trap 'rm -rf "$tmp"' EXIT
-mkdir -p "$tmp/home" "$tmp/registry"
+mkdir -p "$tmp/home/.mono" "$tmp/registry" "$tmp/stubs"
+
+# The stand-ins for the keyboard device library and the Windows calls on its path. Mono's own
+# config maps kernel32.dll elsewhere, so the user config in the test HOME maps them here.
+gcc -Wall -shared -fPIC -o "$tmp/stubs/libkeyboard.so" stubs/keyboard.c
+gcc -Wall -shared -fPIC -o "$tmp/stubs/libwindows.so" stubs/windows.c -ldl
+cat > "$tmp/home/.mono/config" <<CONFIG
+<configuration>
+  <dllmap dll="kernel32" target="$tmp/stubs/libwindows.so"/>
+  <dllmap dll="kernel32.dll" target="$tmp/stubs/libwindows.so"/>
+  <dllmap dll="user32.dll" target="$tmp/stubs/libwindows.so"/>
+</configuration>
+CONFIG
+export KBD_STUB_LIBRARY="$tmp/stubs/libkeyboard.so" KBD_STUB_STATE="$tmp/stubs/device.state"
 
 set +e
 HOME="$tmp/home" MONO_REGISTRY_PATH="$tmp/registry" \

@@ -14,6 +14,13 @@ namespace KBDMgr.Tests
         private const string LibraryNode = @"SYSTEM\CurrentControlSet\Services\TPHKLOAD\Settings";
 
         /// <summary>
+        /// Spelled as the program spells them, doubled backslashes and all: Windows reads "\\" as
+        /// "\", but Mono's registry keeps one cache for each spelling of a key.
+        /// </summary>
+        internal const string UDKNode = "SOFTWARE\\\\Evritra\\\\Evritra Settings KBDMgr\\\\UserDefinedKey";
+        internal const string HIDHotkeyNode = @"SOFTWARE\\Evritra\\HIDHotkey";
+
+        /// <summary>
         /// Empties the program's registry keys, registers the device library (unless told not
         /// to) and gives the device this state.
         /// </summary>
@@ -24,11 +31,9 @@ namespace KBDMgr.Tests
             {
                 throw new InvalidOperationException("Run the tests through test.sh, which isolates the registry.");
             }
-            foreach (RegistryKey root in new[] { Registry.LocalMachine, Registry.CurrentUser })
-            {
-                root.DeleteSubKeyTree(@"SOFTWARE\Evritra", false);
-                root.DeleteSubKeyTree(@"SYSTEM\CurrentControlSet\Services\TPHKLOAD", false);
-            }
+            Registry.CurrentUser.DeleteSubKeyTree(UDKNode, false);
+            Registry.LocalMachine.DeleteSubKeyTree(HIDHotkeyNode, false);
+            Registry.LocalMachine.DeleteSubKeyTree(LibraryNode, false);
             if (registered)
             {
                 using (RegistryKey key = Registry.LocalMachine.CreateSubKey(LibraryNode))

@@ -92,7 +92,7 @@ namespace KBDMgr.Tests
         public async Task KeyboardMapNamesTheLayoutAndMachine()
         {
             Device.Setup(version: AllFeatures, fnState: FnCapabilities, layout: 0x04070407);
-            using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Evritra\HIDHotkey"))
+            using (RegistryKey key = Registry.LocalMachine.CreateSubKey(Device.HIDHotkeyNode))
             {
                 key.SetValue(string.Empty, "VID_17EF&PID_60B5");
             }

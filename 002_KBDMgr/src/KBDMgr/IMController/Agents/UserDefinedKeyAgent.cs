@@ -501,9 +501,7 @@ namespace KBDMgr.IMController.Agents
                         {
                             type = Convert.ToInt32(action);
                         }
-                        // IsRegistryValueAvailable opens the node again through
-                        // Registry.CurrentUser, not through the 64-bit view used here.
-                        if (readParam && IsRegistryValueAvailable(registryNode, ParameterKey))
+                        if (readParam && reg.GetValue(ParameterKey) != null)
                         {
                             // If action is send key sequence, need to convert to readable code.
                             if(reg.GetValueKind(ParameterKey)==RegistryValueKind.Binary)

@@ -47,6 +47,7 @@ namespace KBDMgr
 
             this.DataContext = KBDManagerViewModel.GetInstance();
             this.SourceInitialized += new EventHandler(MainWindow_SourceInitialized);
+            this.Closed += MainWindow_Closed;
 
             // Filled by App.OnStartup, which runs before StartupUri creates this window. Parse's
             // result is ignored: with no arguments or an unknown switch, View stays None and the
@@ -83,6 +84,14 @@ namespace KBDMgr
         private void BtnClose_Click(object sender, RoutedEventArgs e)
         {
             this.Close();
+        }
+
+        /// <summary>
+        /// Ends the special-key helper that Init started.
+        /// </summary>
+        private async void MainWindow_Closed(object sender, EventArgs e)
+        {
+            await KBDManagerDataModel.Instance.EndSpecialKeyMonitor();
         }
 
         /// <summary>

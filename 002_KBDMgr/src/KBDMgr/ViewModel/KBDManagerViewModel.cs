@@ -641,17 +641,17 @@ namespace KBDMgr.ViewModel
                     // Both dialog button commands branch on contentDialogType, which is set just
                     // before a dialog is shown. For a dialog type not listed here, the button does
                     // nothing.
-                    if (contentDialogType == ContentDialogType.PrimaryFnRestartDlg)
+                    if (contentDialogType == ContentDialogType.PrimaryFnRestartDlg ||
+                        contentDialogType == ContentDialogType.SwapFnCtrlRestartDialog)
                     {
                         await RestartMachine();
                     }
                     else if (contentDialogType == ContentDialogType.SwapFnCtrlConfirmDialog)
                     {
-                        // With the constructor's default dialog actions, ShowDialog is modal. The
-                        // reboot dialog opened inside ChangeFnCtrlFunction must therefore close
-                        // before the confirm dialog is hidden here.
-                        await ChangeFnCtrlFunction(true);
+                        // The confirm dialog is hidden first: a reboot dialog opened inside
+                        // ChangeFnCtrlFunction takes over HideContentDialogAction.
                         HideContentDialogAction();
+                        await ChangeFnCtrlFunction(true);
                     }
                 }));
             }
@@ -680,6 +680,11 @@ namespace KBDMgr.ViewModel
                         // becomes Off.
                         SelectedSwapFunction = SelectedSwapFunction == SwapFunction.Off ? SwapFunction.On : SwapFunction.Off;
                         FinishUpdateUI();
+                    }
+                    else if (contentDialogType == ContentDialogType.SwapFnCtrlRestartDialog)
+                    {
+                        // Restart later: the swap takes effect at the next restart.
+                        HideContentDialogAction();
                     }
                 }));
             }

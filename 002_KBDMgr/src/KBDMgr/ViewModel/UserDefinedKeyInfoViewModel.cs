@@ -389,11 +389,11 @@ namespace KBDMgr.ViewModel
 			{
 				if (this.m_SelectApplicationCommand == null)
 				{
-					// Both selector commands open the same dialog. Only the last argument differs,
-					// 0 here and 1 below.
+					// The last argument is the DialogType to open: CommonFileOpen (1) here and
+					// AppSelector (0) below.
 					this.m_SelectApplicationCommand = new RelayCommand<int>((int param) =>
 					{
-						KBDManagerDataModel.Instance.OpenApplicationSelectDialog(param, IntPtr.Zero, 0);
+						KBDManagerDataModel.Instance.OpenApplicationSelectDialog(param, IntPtr.Zero, 1);
 					});
 				}
 
@@ -409,7 +409,7 @@ namespace KBDMgr.ViewModel
 				{
 					this.m_SelectAppSelectorCommand = new RelayCommand<int>((int param) =>
 					{
-						KBDManagerDataModel.Instance.OpenApplicationSelectDialog(param, IntPtr.Zero, 1);
+						KBDManagerDataModel.Instance.OpenApplicationSelectDialog(param, IntPtr.Zero, 0);
 					});
 				}
 

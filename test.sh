@@ -28,12 +28,11 @@ export KBD_STUB_LIBRARY="$tmp/stubs/libkeyboard.so" KBD_STUB_STATE="$tmp/stubs/d
 
 set +e
 HOME="$tmp/home" MONO_REGISTRY_PATH="$tmp/registry" \
-  dotnet test tests/KBDMgr.Tests/KBDMgr.Tests.csproj --no-build 2>&1 | tee "$tmp/test.log"
+  dotnet test Projects.sln --no-build -m:1 2>&1 | tee "$tmp/test.log"
 status=${PIPESTATUS[0]}
 set -e
-# The runner's summary, as the plain closing line.
-summary=$(grep -E '(Passed|Failed)! +- ' "$tmp/test.log" | tail -n 1)
-passed=$(sed -E 's/.*Passed: +([0-9]+).*/\1/' <<< "$summary")
-failed=$(sed -E 's/.*Failed: +([0-9]+).*/\1/' <<< "$summary")
-echo "${passed:-0} passed, ${failed:-0} failed"
+# The runner's summaries (one a test project), added up as the plain closing line.
+grep -E '(Passed|Failed)! +- ' "$tmp/test.log" |
+  sed -E 's/.*Failed: +([0-9]+), Passed: +([0-9]+).*/\2 \1/' |
+  awk '{ p += $1; f += $2 } END { printf "%d passed, %d failed\n", p, f }'
 exit "$status"

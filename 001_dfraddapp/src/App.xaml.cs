@@ -1,6 +1,7 @@
 using System;
 using System.Threading;
 using System.Windows;
+using KBDMgr;
 
 namespace dfraddapp
 {
@@ -15,7 +16,7 @@ namespace dfraddapp
         protected override void OnStartup(StartupEventArgs e)
         {
             base.OnStartup(e);
-            if (!Utililty.IsDotNetVersionInstalled()) Current.Shutdown();
+            if (!Utillity.IsDotNetVersionInstalled()) Current.Shutdown();
             bool createdNew = false;
             applicationProtect = new Mutex(true, mutexname, out createdNew);
             if (!createdNew)
@@ -35,7 +36,7 @@ namespace dfraddapp
             // Only the first instance owns the mutex, and releasing it from a copy that does not
             // own it would throw.
             if (applicationProtect != null && ismutexnewinstance) applicationProtect.ReleaseMutex();
-            Utililty.ActivateApp(@"dfrcfg");
+            Utillity.ActivateApp(@"dfrcfg");
         }
     }
 }

@@ -9,6 +9,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using dfraddapp.Properties;
+using KBDMgr;
 
 namespace dfraddapp
 {
@@ -270,7 +271,7 @@ namespace dfraddapp
 
             // A process without an app user model id is not a packaged app. The caller then falls
             // back to the generic icon.
-            if (false == Utililty.GetAppUserModelId(processId, ref appusermodelid))
+            if (false == Utillity.GetAppUserModelId(processId, ref appusermodelid))
             {
                 //no app user model id through this process id.
                 return false;
@@ -287,11 +288,11 @@ namespace dfraddapp
             bool retboo = false;
 
             // The per-user install location is tried first, then the machine-wide one.
-            retboo = Utililty.GetInstalledDirectory(RegistryRoot.HKCU, appusermodelid, ref installeddir);
+            retboo = Utillity.GetInstalledDirectory(RegistryRoot.HKCU, appusermodelid, ref installeddir);
 
             if (false == retboo)
             {
-                retboo = Utililty.GetInstalledDirectory(RegistryRoot.HKLM, appusermodelid, ref installeddir);
+                retboo = Utillity.GetInstalledDirectory(RegistryRoot.HKLM, appusermodelid, ref installeddir);
             }
 
             // A lookup that succeeds but gives an empty directory still counts as failure, so
@@ -300,20 +301,20 @@ namespace dfraddapp
 
             if (true == retboo)
             {
-                iconpath = Utililty.GetIconPathFromManifest(installeddir);
+                iconpath = Utillity.GetIconPathFromManifest(installeddir);
 
                 // Colour precedence is HKCU, then HKLM, then the manifest. Backcolor may still be
                 // empty when all three give nothing.
-                backcolor = Utililty.GetBackColorFromRegistry(RegistryRoot.HKCU, appusermodelid);
+                backcolor = Utillity.GetBackColorFromRegistry(RegistryRoot.HKCU, appusermodelid);
 
                 if (String.IsNullOrEmpty(backcolor))
                 {
-                    backcolor = Utililty.GetBackColorFromRegistry(RegistryRoot.HKLM, appusermodelid);
+                    backcolor = Utillity.GetBackColorFromRegistry(RegistryRoot.HKLM, appusermodelid);
                 }
 
                 if (String.IsNullOrEmpty(backcolor))
                 {
-                    backcolor = Utililty.GetBackColorFromManifest(installeddir);
+                    backcolor = Utillity.GetBackColorFromManifest(installeddir);
                 }
             }//if (true == retboo)
 
@@ -336,7 +337,7 @@ namespace dfraddapp
 			    // processes are skipped before any module access.
 			    if (!String.IsNullOrEmpty(process.MainWindowTitle))
 			    {
-				    if (true == Utililty.IsVisible(process.MainWindowHandle))
+				    if (true == Utillity.IsVisible(process.MainWindowHandle))
 				    {
 					    app = new ModeApp();
 					    // Reading MainModule can throw for processes the current user cannot
@@ -348,10 +349,10 @@ namespace dfraddapp
 
                             bool retboo = false;
                             string filedescription = null;
-                            bool iscomserver = Utililty.IsCOMServer(app.AppPath);
+                            bool iscomserver = Utillity.IsCOMServer(app.AppPath);
                             string classname = null;
 
-                            retboo = Utililty.GetWindowClassName(process.MainWindowHandle, ref classname);
+                            retboo = Utillity.GetWindowClassName(process.MainWindowHandle, ref classname);
 
                             retboo = retboo && !String.IsNullOrEmpty(classname);
                             // A main window of class CoreWindow, compared case-insensitively,
@@ -370,7 +371,7 @@ namespace dfraddapp
                                 // For a COM server, the name comes from the version info of the
                                 // file GetCOMServerImage returns. If reading that file throws, the
                                 // process is dropped.
-                                filedescription = Utililty.GetCOMServerImage(process.Id);
+                                filedescription = Utillity.GetCOMServerImage(process.Id);
 
                                 FileVersionInfo comversion = FileVersionInfo.GetVersionInfo(filedescription);
 
@@ -416,7 +417,7 @@ namespace dfraddapp
                             {
                                 // Desktop apps take the large shell icon of their executable. A
                                 // null result falls back to GetAppIcon with zero handles.
-                                BitmapImage tmpicon = Utililty.GetFileIcon(app.AppPath, IconSize.Large);
+                                BitmapImage tmpicon = Utillity.GetFileIcon(app.AppPath, IconSize.Large);
 
                                 if (null != tmpicon)
                                 {
@@ -424,7 +425,7 @@ namespace dfraddapp
                                 }
                                 else
                                 {
-                                    app.AppIcon = Utililty.GetAppIcon(IntPtr.Zero, IntPtr.Zero);
+                                    app.AppIcon = Utillity.GetAppIcon(IntPtr.Zero, IntPtr.Zero);
                                 } //if
                             }//if
 
@@ -458,7 +459,7 @@ namespace dfraddapp
 					    catch(Exception)
 					    {
 					    }// END: try
-				    }// END: if( Utililty.IsVisible(process.MainWindowHandle) == true)
+				    }// END: if( Utillity.IsVisible(process.MainWindowHandle) == true)
 			    }// END: if( !String.IsNullOrEmpty(process.MainWindowTitle) == true)
             }// END: foreach( Process process in processlist)
 
@@ -479,10 +480,10 @@ namespace dfraddapp
             // never set here.
             ObservableCollection<ModeApp> modeapps = new ObservableCollection<ModeApp>();
             List<string> keylist = new List<string>();
-            string subkeypath = Utililty.GetAppRegistryPath(rowtype);
+            string subkeypath = Utillity.GetAppRegistryPath(rowtype);
 
             // If the subkey list cannot be read, an empty collection is returned.
-            if (Utililty.GetSubKeyList(RegistryRoot.HKCU, Setting.Row, subkeypath, ref keylist))
+            if (Utillity.GetSubKeyList(RegistryRoot.HKCU, Setting.Row, subkeypath, ref keylist))
             {
                 foreach (string s in keylist)
                 {
@@ -497,7 +498,7 @@ namespace dfraddapp
                     //AppPath
                     string appath = null;
                     // A missing value leaves AppPath null rather than failing the entry.
-                    if (Utililty.ReadRegistry(RegistryRoot.HKCU, subkey1path, "AppPath", ref appath))
+                    if (Utillity.ReadRegistry(RegistryRoot.HKCU, subkey1path, "AppPath", ref appath))
                     {
                         modeapp.AppPath = appath;
                     } //if
@@ -505,7 +506,7 @@ namespace dfraddapp
                     //WindowTitle
                     string winTitle = null;
                     // A missing WindowTitle leaves AppTitle null.
-                    if (Utililty.ReadRegistry(RegistryRoot.HKCU, subkey1path, "WindowTitle", ref winTitle))
+                    if (Utillity.ReadRegistry(RegistryRoot.HKCU, subkey1path, "WindowTitle", ref winTitle))
                     {
                         modeapp.AppTitle = winTitle;
                     } //if

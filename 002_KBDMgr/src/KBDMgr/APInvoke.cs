@@ -31,5 +31,7 @@ namespace KBDMgr
         public static extern bool IsIconic(IntPtr handle);
 
         public static readonly uint WM_PERFMODESETTINGS_KEY = RegisterWindowMessage("WM_PERFMODESETTINGS_KEY");
+
+        public static readonly uint WM_SMART_KEY_ADDAPP = RegisterWindowMessage("WM_SMART_KEY_ADDAPP");
     }
 }

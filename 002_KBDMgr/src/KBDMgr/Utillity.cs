@@ -3,7 +3,7 @@ using System;
 
 namespace KBDMgr
 {
-    class Utillity
+    partial class Utillity
     {
         private static readonly string dotnetversionrelpath = @"Software\Microsoft\NET Framework Setup\NDP\v4\Full";
         private static readonly string dotnetversionrelname = @"Release";

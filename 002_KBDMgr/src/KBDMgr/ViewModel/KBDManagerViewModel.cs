@@ -355,7 +355,6 @@ namespace KBDMgr.ViewModel
 
             if (KBDManagerDataModel.Instance.KBDManagerControl)
             {
-                bool bSuccess = false;
                 //start monitor
                 await KBDManagerDataModel.Instance.StartSpecialKeyMonitor();
 

@@ -51,16 +51,21 @@ namespace KBDMgr.Tests
         }
 
         /// <summary>
-        /// The setters save on a background task: waits until the store shows.
+        /// The setters save on a background task: waits until Mono's registry has written the
+        /// key's values file, which it does when the program closes the key, or until the key's
+        /// folder is gone. Neither the key nor the file is opened meanwhile: Mono's registry
+        /// fails a save while another handle in the process holds the file, and can bring back
+        /// a key that one thread opens while another deletes it.
         /// </summary>
-        private static void WaitForStore(string key, Func<RegistryKey, bool> stored)
+        private static void WaitForStore(string key, bool removed = false)
         {
+            string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), ".mono/registry/CurrentUser",
+                (Device.UDKNode + "\\" + key).Replace('\\', '/').ToLowerInvariant());
+            FileInfo values = new FileInfo(Path.Combine(folder, "values.xml"));
             Assert.True(SpinWait.SpinUntil(() =>
             {
-                using (RegistryKey node = Registry.CurrentUser.OpenSubKey(Device.UDKNode + "\\" + key))
-                {
-                    return stored(node);
-                }
+                values.Refresh();
+                return removed ? !Directory.Exists(folder) : values.Exists && values.Length > 0;
             }, TimeSpan.FromSeconds(10)));
         }
 
@@ -95,7 +100,7 @@ namespace KBDMgr.Tests
         {
             UserDefinedKeyInfoViewModel viewModel = await KeyViewModel(UserDefinedKeyTypeEnum.USER_DEFINED_KEY);
             viewModel.WebURL = "https://www.example.com/";
-            WaitForStore("0", node => node != null && "https://www.example.com/".Equals(node.GetValue("Parameter")));
+            WaitForStore("0");
             KBDManagerDataModel.UserDefinedKeyInfo info = await ReadBack(UserDefinedKeyTypeEnum.USER_DEFINED_KEY);
             Assert.Equal(UserDefinedKeyOptionEnum.OPEN_WEB, info.SelectedActionType);
             Assert.Equal("https://www.example.com/", info.ActionDetail.Single(i => i.EnumID == UserDefinedKeyOptionEnum.OPEN_WEB).Value);
@@ -112,7 +117,7 @@ namespace KBDMgr.Tests
         {
             UserDefinedKeyInfoViewModel viewModel = await KeyViewModel(UserDefinedKeyTypeEnum.USER_DEFINED_KEY);
             viewModel.KeySequenceByID = "17 65";
-            WaitForStore("0", node => node != null && node.GetValue("Parameter") is byte[]);
+            WaitForStore("0");
             using (RegistryKey node = Registry.CurrentUser.OpenSubKey(Device.UDKNode + "\\0"))
             {
                 Assert.Equal(new byte[] { 0x11, 0x41 }, (byte[])node.GetValue("Parameter"));
@@ -127,7 +132,7 @@ namespace KBDMgr.Tests
         {
             UserDefinedKeyInfoViewModel viewModel = await KeyViewModel(UserDefinedKeyTypeEnum.USER_DEFINED_KEY_CTRL);
             viewModel.TextEnter = "Best regards";
-            WaitForStore("1", node => node != null && "Best regards".Equals(node.GetValue("Parameter")));
+            WaitForStore("1");
             KBDManagerDataModel.UserDefinedKeyInfo info = await ReadBack(UserDefinedKeyTypeEnum.USER_DEFINED_KEY_CTRL);
             Assert.Equal(UserDefinedKeyOptionEnum.INPUT_TEXT, info.SelectedActionType);
             Assert.Equal("Best regards", info.ActionDetail.Single().Value);
@@ -138,7 +143,7 @@ namespace KBDMgr.Tests
             viewModel.TextEnter = "Best regards";
             viewModel.UpdatedOngoing = false;
             viewModel.TextEnter = string.Empty;
-            WaitForStore("1", node => node == null);
+            WaitForStore("1", removed: true);
             Assert.Null(await ReadBack(UserDefinedKeyTypeEnum.USER_DEFINED_KEY_CTRL));
         }
 
@@ -170,10 +175,16 @@ namespace KBDMgr.Tests
         public async Task StartUpRemovesLaunchFilesOfAKeyThatNoLongerLaunches()
         {
             PickFile("2", "Tool", NewFile("tool.exe"));
-            UserDefinedKeyInfoViewModel viewModel = await KeyViewModel(UserDefinedKeyTypeEnum.USER_DEFINED_KEY_ALT);
-            viewModel.WebURL = "https://www.example.com/";
-            WaitForStore("2", node => node != null && Equals(node.GetValue("Action"), (int)UserDefinedKeyOptionEnum.OPEN_WEB));
-            Assert.NotNull(Registry.CurrentUser.OpenSubKey(Device.UDKNode + @"\2\LaunchAppFile"));
+            // The action changed to open website, stored as the tab's setter stores it.
+            KBDManagerDataModel.UserDefinedKeyInfo info = await ReadBack(UserDefinedKeyTypeEnum.USER_DEFINED_KEY_ALT);
+            info.SelectedActionType = UserDefinedKeyOptionEnum.OPEN_WEB;
+            info.ActionDetail.Add(new KBDManagerDataModel.UserDefinedKeyOptionInfo(
+                KBDManagerDataModel.ConvertEnumToKey(UserDefinedKeyOptionEnum.OPEN_WEB), "https://www.example.com/"));
+            await Model.SetUserDefinedKey();
+            using (RegistryKey files = Registry.CurrentUser.OpenSubKey(Device.UDKNode + @"\2\LaunchAppFile"))
+            {
+                Assert.NotNull(files);
+            }
 
             Assert.False(await Model.Initialize());
             Assert.Null(Registry.CurrentUser.OpenSubKey(Device.UDKNode + @"\2\LaunchAppFile"));

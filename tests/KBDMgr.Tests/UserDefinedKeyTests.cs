@@ -148,6 +148,32 @@ namespace KBDMgr.Tests
         }
 
         [Fact]
+        public async Task AdvancedActionComboStoresTheChosenAction()
+        {
+            UserDefinedKeyInfoViewModel viewModel = await KeyViewModel(UserDefinedKeyTypeEnum.USER_DEFINED_KEY_SHIFT);
+            viewModel.UpdatedOngoing = true;
+            viewModel.TextEnter = "Best regards";
+            viewModel.UpdatedOngoing = false;
+
+            // Shift's combo: "Shift + F12", launch, website, enter text.
+            viewModel.AdvancedUserDefinedKeyActionTypeIndex = 3;
+            WaitForStore("3");
+            KBDManagerDataModel.UserDefinedKeyInfo info = await ReadBack(UserDefinedKeyTypeEnum.USER_DEFINED_KEY_SHIFT);
+            Assert.Equal(UserDefinedKeyOptionEnum.INPUT_TEXT, info.SelectedActionType);
+            Assert.Equal("Best regards", info.ActionDetail.Single().Value);
+
+            // No selection, as while the key changes, stores nothing.
+            viewModel.AdvancedUserDefinedKeyActionTypeIndex = -1;
+            Assert.Equal(3, viewModel.AdvancedUserDefinedKeyActionTypeIndex);
+
+            // The key's own function: NONE, which clears the stored key.
+            viewModel.AdvancedUserDefinedKeyActionTypeIndex = 0;
+            WaitForStore("3", removed: true);
+            Assert.Equal(UserDefinedKeyOptionEnum.NONE, Model.UserDefinedKeyList.Find(i => i.ID == UserDefinedKeyTypeEnum.USER_DEFINED_KEY_SHIFT).SelectedActionType);
+            Assert.Null(await ReadBack(UserDefinedKeyTypeEnum.USER_DEFINED_KEY_SHIFT));
+        }
+
+        [Fact]
         public async Task LaunchApplicationList()
         {
             string tool = NewFile("tool.exe");

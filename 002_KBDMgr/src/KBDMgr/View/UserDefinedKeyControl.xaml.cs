@@ -91,6 +91,29 @@ namespace KBDMgr.View
                 AdvancedArea.Visibility = System.Windows.Visibility.Collapsed;
             }
         }
+        /// <summary>
+        /// Shows only the area of the action chosen for the default key, and none while no action
+        /// is chosen.
+        /// </summary>
+        private void UserDefinedKeyActionTypeCombo_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            int index = UserDefinedKeyActionTypeCombo.SelectedIndex;
+            LaunchApplicationArea.Visibility = index == 0 ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
+            OpenWebArea.Visibility = index == 1 ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
+            InvokeKeyCombinationArea.Visibility = index == 2 ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
+            EnterTextArea.Visibility = index == 3 ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
+        }
+        /// <summary>
+        /// The same for the Ctrl, Alt and Shift keys, whose first entry keeps the key's own function
+        /// and has no area; Alt's list ends before the text entry.
+        /// </summary>
+        private void AdvancedUserDefinedKeyActionTypeCombo_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            int index = AdvancedUserDefinedKeyActionTypeCombo.SelectedIndex;
+            AddApplication.Visibility = index == 1 ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
+            AdvancedUDKOpenWebArea.Visibility = index == 2 ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
+            AdvancedUDKEnterTextArea.Visibility = index == 3 ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
+        }
         private void GetCtrlHandles(DependencyObject parent, ref List<DependencyObject> objects)
         {
             string className = parent.GetType().Name;

@@ -39,8 +39,8 @@ namespace KBDMgr.ViewModel
         }
 
         /// <summary>
-        /// Only a checked button writes a value; an unchecked one returns null so that the radio
-        /// button being cleared does not overwrite the choice just made by its partner.
+        /// Only a checked button writes a value; an unchecked one returns Binding.DoNothing so that
+        /// the radio button being cleared does not overwrite the choice just made by its partner.
         /// </summary>
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
@@ -63,7 +63,7 @@ namespace KBDMgr.ViewModel
                 // A parameter that names neither On nor Off maps to None.
                 return SwapFunction.None;
             }
-            return null;
+            return System.Windows.Data.Binding.DoNothing;
         }
     }
     /// <summary>
@@ -109,7 +109,7 @@ namespace KBDMgr.ViewModel
                 // A parameter that names neither function mode maps to None.
                 return PrimaryFunction.None;
             }
-            return null;
+            return System.Windows.Data.Binding.DoNothing;
         }
     }
     /// <summary>
@@ -155,7 +155,7 @@ namespace KBDMgr.ViewModel
                 // A parameter that names neither Normal nor StickKey maps to None.
                 return StickKeyFunction.None;
             }
-            return null;
+            return System.Windows.Data.Binding.DoNothing;
         }
     }
 }

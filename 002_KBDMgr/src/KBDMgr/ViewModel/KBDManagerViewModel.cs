@@ -816,7 +816,8 @@ namespace KBDMgr.ViewModel
                 }
                 EnableStickKey();
                 RefreshFnLockDialogAction();
-
+                // The Fn lock buttons are locked while sticky is on and unlocked when it is off.
+                DisableFnLockDialogAction();
             }
         }
 

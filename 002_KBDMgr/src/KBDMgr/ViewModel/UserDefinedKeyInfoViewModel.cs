@@ -195,14 +195,34 @@ namespace KBDMgr.ViewModel
 					SelectedUserDefinedKeyActionTypeUI = _selectedUserDefinedKeyActionType;
 					if (!UpdatedOngoing)
 					{
+						// Saved with the real action type, so Ctrl's and Shift's 2 stores INPUT_TEXT.
+						UserDefinedKeyOptionEnum actionType = (UserDefinedKeyOptionEnum)SelectedUserDefinedKeyActionTypeUI;
 						// The save is not awaited, so the setter returns before it completes.
 						Task.Run(async () =>
-							await SetOption((UserDefinedKeyOptionEnum)value, GetOptionValue((UserDefinedKeyOptionEnum)value))
+							await SetOption(actionType, GetOptionValue(actionType))
 						  );
 					}
 
 					this.OnPropertyChanged("SelectedUserDefinedKeyActionType");
+					this.OnPropertyChanged("AdvancedUserDefinedKeyActionTypeIndex");
 				}
+			}
+		}
+
+		/// <summary>
+		/// The Ctrl, Alt and Shift keys' action combo lists the key's own "X + F12" (NONE) first, so
+		/// its index is SelectedUserDefinedKeyActionType + 1. No selection (-1) becomes -2, which
+		/// that setter ignores.
+		/// </summary>
+		public int AdvancedUserDefinedKeyActionTypeIndex
+		{
+			get
+			{
+				return this.SelectedUserDefinedKeyActionType + 1;
+			}
+			set
+			{
+				this.SelectedUserDefinedKeyActionType = value - 1;
 			}
 		}
 

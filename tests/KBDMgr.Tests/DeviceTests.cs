@@ -1,5 +1,9 @@
+using Evritra.Modern.Contracts.KBDManager;
+using KBDMgr.IMController;
 using Microsoft.Win32;
 using Sections.KeyboardManager.Model;
+using System;
+using System.Threading;
 using System.Threading.Tasks;
 using Xunit;
 
@@ -71,6 +75,26 @@ namespace KBDMgr.Tests
             Assert.True(await Model.SelectPrimaryFunction(true));
             await Model.RestartMachine();
             Assert.Equal(1UL, Device.Get("restarts"));
+
+            // Fn lock sent after the primary function in one request leaves the restart asked for.
+            KBDManagerSettingsRequest request = new KBDManagerSettingsRequest() { List = new SettingList() };
+            request.List.Items.Add(new Setting() { key = KBDManagerContractConstants.Get.PrimaryFunction, value = KBDManagerContractConstants.Get.Select });
+            request.List.Items.Add(new Setting() { key = KBDManagerContractConstants.Get.FnLock, value = "True" });
+            Assert.True(new ImController().SetKBDManagerSettings(request).RebootRequired);
+        }
+
+        [Fact]
+        public async Task StoppingEndsTheFnLockMonitor()
+        {
+            Device.Setup(version: AllFeatures, fnState: FnCapabilities);
+            await Model.GetCapabilities();
+            using (EventWaitHandle fnLock = new EventWaitHandle(false, EventResetMode.AutoReset, Constants.EventNameFnLock))
+            {
+                Model.StartBackgroundMonitor();
+                // Time for the monitor to start waiting for an Fn-lock press, which never comes.
+                Thread.Sleep(500);
+                Assert.True(Task.Run(() => Model.StopLongTimeAndIntermediateRequest()).Wait(TimeSpan.FromSeconds(10)));
+            }
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 using AppSelDlg.Model;
 using Evritra.Modern.Contracts.KBDManager;
+using KBDMgr.IMController;
 using KBDMgr.IMController.Agents;
 using KBDMgr.ViewModel;
 using Microsoft.Win32;
@@ -125,6 +126,11 @@ namespace KBDMgr.Tests
             }
             KBDManagerDataModel.UserDefinedKeyInfo info = await ReadBack(UserDefinedKeyTypeEnum.USER_DEFINED_KEY);
             Assert.Equal("17 65", info.ActionDetail.Single(i => i.EnumID == UserDefinedKeyOptionEnum.SEND_KEY_SEQUENCE).Value);
+
+            // Clear empties the box, and with it the codes that choosing the action again stores.
+            viewModel.KeySequence = string.Empty;
+            WaitForStore("0", removed: true);
+            Assert.Equal(string.Empty, viewModel.KeySequenceByID);
         }
 
         [Fact]
@@ -195,6 +201,15 @@ namespace KBDMgr.Tests
             await Model.DeleteUserDefinedKeyApplicationList(0, info.ApplicationFileDetail.Single());
             Assert.Null(Registry.CurrentUser.OpenSubKey(Device.UDKNode + "\\0"));
             Assert.Null(await ReadBack(UserDefinedKeyTypeEnum.USER_DEFINED_KEY));
+
+            // A pick request without the action type goes on with the one the last pick left.
+            KBDManagerSettingsRequest request = new KBDManagerSettingsRequest() { RequestList = new SettingList(), UDKTypeList = new UDKTypeList() };
+            request.RequestList.Items.Add(new Setting() { key = KBDManagerContractConstants.Get.Type, value = string.Empty });
+            UDKType type = new UDKType() { UDKSettingsList = new SettingList() };
+            type.UDKSettingsList.Items.Add(new Setting() { key = KBDManagerContractConstants.Get.UserDefinedKeyType, value = "0" });
+            request.UDKTypeList.Items.Add(type);
+            UserDefinedKeyAgent.Instance.ActionType = "0";
+            Assert.NotNull(new ImController().SetKBDManagerSettingsLong(request));
         }
 
         [Fact]
@@ -212,8 +227,19 @@ namespace KBDMgr.Tests
                 Assert.NotNull(files);
             }
 
+            // A launching key cleared by choosing enter text with no text keeps its files but no
+            // action, so it is not listed.
+            PickFile("0", "Tool", NewFile("other.exe"));
+            info = await ReadBack(UserDefinedKeyTypeEnum.USER_DEFINED_KEY);
+            info.SelectedActionType = UserDefinedKeyOptionEnum.INPUT_TEXT;
+            info.ActionDetail.Add(new KBDManagerDataModel.UserDefinedKeyOptionInfo(
+                KBDManagerDataModel.ConvertEnumToKey(UserDefinedKeyOptionEnum.INPUT_TEXT), string.Empty));
+            await Model.SetUserDefinedKey();
+            Assert.Null(await ReadBack(UserDefinedKeyTypeEnum.USER_DEFINED_KEY));
+
             Assert.False(await Model.Initialize());
             Assert.Null(Registry.CurrentUser.OpenSubKey(Device.UDKNode + @"\2\LaunchAppFile"));
+            Assert.Null(Registry.CurrentUser.OpenSubKey(Device.UDKNode + @"\0\LaunchAppFile"));
             Assert.Equal(UserDefinedKeyOptionEnum.OPEN_WEB, (await ReadBack(UserDefinedKeyTypeEnum.USER_DEFINED_KEY_ALT)).SelectedActionType);
         }
 

@@ -141,7 +141,13 @@ namespace KBDMgr.IMController
 
             IntPtr pProcAddress = BaseUtilityAPI.GetProcAddress(DLL_HANDLE, strAPI);
             // Returns null when the export name is not found, so every wrapper must check the
-            // delegate before calling it.
+            // delegate before calling it. The library is freed then, as the wrapper's early exit
+            // skips its own FreeLibrary step.
+            if (pProcAddress == IntPtr.Zero)
+            {
+                FreeLibrary(DLL_HANDLE);
+                DLL_HANDLE = IntPtr.Zero;
+            }
             return pProcAddress == IntPtr.Zero ? null : Marshal.GetDelegateForFunctionPointer(pProcAddress, type);
         }
 
@@ -277,7 +283,7 @@ namespace KBDMgr.IMController
             }
 
         // Early exits jump here and skip the FreeLibrary step, which is fine because the library
-        // was never loaded on those paths.
+        // was never loaded, or already freed, on those paths.
         EXIT:
             return rtnCode;
         }
@@ -555,9 +561,13 @@ namespace KBDMgr.IMController
                     goto EXIT;
                 }
                 GetLongPathName(strRegValue, sb, sb.Capacity);
-                // This wrapper always uses the registry path and never switches to the 32-bit file
-                // name, so in a 32-bit process it targets the 64-bit library.
-                string strPath = sb.ToString();
+                string strPath = string.Empty;
+                string strTemp = sb.ToString();
+
+                if (!Environment.Is64BitProcess)
+                    strPath = Path.GetDirectoryName(strTemp) + System.IO.Path.DirectorySeparatorChar + BASEUTIL_DLL_NAME_32;
+                else
+                    strPath = strTemp;
 
                 if (!File.Exists(strPath))
                 {

@@ -107,8 +107,8 @@ namespace KBDMgr.IMController
                     {
                         if (!String.IsNullOrEmpty(element.value))
                         {
-                            // Each setter may set or clear the shared reboot flag, so the value
-                            // returned is whatever the last applied setting left it as.
+                            // The primary function and Fn/Ctrl swap setters set the shared reboot
+                            // flag from the library; Fn sticky and Fn lock leave it as it is.
                             SetPrimaryFunction(element.value, ref bRebootRequired);
                         }
                     }
@@ -264,8 +264,8 @@ namespace KBDMgr.IMController
                         if (udkActionTypeSetting != null)
                         {
                             // ActionType is written only when the setting is present, so an
-                            // earlier value on the singleton can remain and pass the null check
-                            // below.
+                            // earlier value on the singleton can remain, pass the null check
+                            // below and be used.
                             UserDefinedKeyAgent.Instance.ActionType = udkActionTypeSetting.value;
                         }
                         UserDefinedKeyAgent.Instance.CurrentUDKType = udkLaunchFileTypeSetting.value;
@@ -275,9 +275,7 @@ namespace KBDMgr.IMController
                         {
                             string SelectDialogType = RequestType.value;
                             string udkType1 = udkLaunchFileTypeSetting.value;
-                            // If the action setting is absent but ActionType is still set from a
-                            // previous call, this line throws on the null setting.
-                            string actionType = udkActionTypeSetting.value;
+                            string actionType = UserDefinedKeyAgent.Instance.ActionType;
 
                             InvokeFileOrAppSelectorDialogProc(SelectDialogType, udkType1, actionType);
                         }
@@ -443,16 +441,14 @@ namespace KBDMgr.IMController
 
         private void SetFnStickKey(string setValue, ref bool bRebootRequired)
         {
-            // Only the exact string "True" enables; any other value disables. Clears the reboot
-            // flag, which can undo a request set by an earlier setting.
+            // Only the exact string "True" enables; any other value disables. Needs no restart, so
+            // the reboot flag that an earlier setting set is kept.
             _baseUtilityAgent.EnableFnSticky(setValue == "True" ? true : false);
-            bRebootRequired = false;
         }
 
         private void SetFnLock(string setValue, ref bool bRebootRequired)
         {
             _baseUtilityAgent.LockFnLock(setValue == "True" ? true : false);
-            bRebootRequired = false;
         }
 
         private void SetFnKeyLocation(string setValue, ref bool bRebootRequired)

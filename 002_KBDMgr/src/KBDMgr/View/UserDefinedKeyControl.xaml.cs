@@ -169,7 +169,10 @@ namespace KBDMgr.View
             bool exists = false;
             try
             {
-                exists = EventWaitHandle.OpenExisting(this.HotKeyPressedEventName).WaitOne(10, true);
+                using (EventWaitHandle pressedEvent = EventWaitHandle.OpenExisting(this.HotKeyPressedEventName))
+                {
+                    exists = pressedEvent.WaitOne(10, true);
+                }
             }
             catch (WaitHandleCannotBeOpenedException ex)
             {
@@ -292,13 +295,16 @@ namespace KBDMgr.View
         /// <param name="e"></param>
         private void Clear_Click(object sender, RoutedEventArgs e)
         {
-            // Only the displayed text is cleared; the entry's KeySequenceByID keeps its codes.
+            // Clearing the displayed text clears the bound KeySequence, which empties the entry's
+            // KeySequenceByID as well. Without InvokeText yet, it is first found in the tree.
             if (InvokeText != null)
             {
                 InvokeText.Text = string.Empty;
             }
             else
             {
+                List<DependencyObject> objects = new List<DependencyObject>();
+                GetCtrlHandles(this, ref objects);
                 InvokeText.Text = string.Empty;
                 InvokeText.AddHandler(TextBox.KeyDownEvent, new KeyEventHandler(TextBox_KeyDownHandler), true);
             }

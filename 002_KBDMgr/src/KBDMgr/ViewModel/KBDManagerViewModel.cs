@@ -662,7 +662,7 @@ namespace KBDMgr.ViewModel
         {
             get
             {
-                return m_SeconderyButtonCommand ?? (m_SeconderyButtonCommand = new RelayCommand<object>((o) =>
+                return m_SeconderyButtonCommand ?? (m_SeconderyButtonCommand = new RelayCommand<object>(async (o) =>
                 {
                     if (contentDialogType == ContentDialogType.PrimaryFnRestartDlg)
                     {
@@ -673,7 +673,7 @@ namespace KBDMgr.ViewModel
                     else if (contentDialogType == ContentDialogType.SwapFnCtrlConfirmDialog)
                     {
                         HideContentDialogAction();
-                        StartUpdateUI();
+                        await StartUpdateUI();
                         // Reverts the toggle the user made. It runs under the update flag so the
                         // setter does not reopen the confirm dialog. Any value other than Off
                         // becomes Off.
@@ -1429,7 +1429,7 @@ namespace KBDMgr.ViewModel
             }
             else
             {
-                StartUpdateUI();
+                await StartUpdateUI();
 
                 PrimaryFunctionLoading = true;
 

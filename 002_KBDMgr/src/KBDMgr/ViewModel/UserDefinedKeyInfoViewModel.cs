@@ -366,9 +366,11 @@ namespace KBDMgr.ViewModel
 					_keySequence = value;
 				}
 				// Only an empty sequence is saved from here, to clear the stored one, and
-				// repeating it saves again. Non-empty sequences are saved through KeySequenceByID.
+				// repeating it saves again; its codes are emptied too, so choosing the action again
+				// does not store them. Non-empty sequences are saved through KeySequenceByID.
 				if (string.IsNullOrEmpty(_keySequence))
 				{
+					_keySequenceByID = string.Empty;
 					if (!UpdatedOngoing)
 					{
 						Task.Run(async () =>

@@ -1,5 +1,6 @@
 using Microsoft.Win32;
 using System;
+using System.Runtime.InteropServices;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Security.Principal;
@@ -136,6 +137,13 @@ namespace KBDMgr.IMController.Agents
             char[] delimiters2 = new char[] { '=' };
             try
             {
+                // CreateFromSignedFile only reads the embedded certificate, so the signature is
+                // first verified: a file altered after signing, or signed with an untrusted or
+                // self-made certificate, counts as unsigned.
+                if (!IsSignatureVerified(filePath))
+                {
+                    return false;
+                }
                 // CreateFromSignedFile throws for unsigned files, and that exception becomes a
                 // false result. Splitting on ',' breaks a quoted name that contains a comma.
                 string[] infoS1 = X509Certificate.CreateFromSignedFile(filePath).Subject.Split(delimiters1);
@@ -188,6 +196,56 @@ namespace KBDMgr.IMController.Agents
                 }
             }
         }
+
+        //a method to verify the file's embedded signature and its certificate chain with Windows
+        private bool IsSignatureVerified(string filePath)
+        {
+            WinTrustData trustData = new WinTrustData();
+            trustData.pFile = Marshal.AllocCoTaskMem(Marshal.SizeOf(typeof(WinTrustFileInfo)));
+            try
+            {
+                Marshal.StructureToPtr(new WinTrustFileInfo() { pcwszFilePath = filePath }, trustData.pFile, false);
+                // Zero means the signature matches the file and chains to a trusted root.
+                return WinVerifyTrust(IntPtr.Zero, WinTrustActionGenericVerifyV2, trustData) == 0;
+            }
+            finally
+            {
+                Marshal.DestroyStructure(trustData.pFile, typeof(WinTrustFileInfo));
+                Marshal.FreeCoTaskMem(trustData.pFile);
+            }
+        }
+
+        //PInvoke declarations
+        private static readonly Guid WinTrustActionGenericVerifyV2 = new Guid("00AAC56B-CD44-11d0-8CC2-00C04FC295EE");
+
+        [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
+        private class WinTrustFileInfo
+        {
+            public int cbStruct = Marshal.SizeOf(typeof(WinTrustFileInfo));
+            public string pcwszFilePath;
+            public IntPtr hFile = IntPtr.Zero;
+            public IntPtr pgKnownSubject = IntPtr.Zero;
+        }
+
+        [StructLayout(LayoutKind.Sequential)]
+        private class WinTrustData
+        {
+            public int cbStruct = Marshal.SizeOf(typeof(WinTrustData));
+            public IntPtr pPolicyCallbackData = IntPtr.Zero;
+            public IntPtr pSIPClientData = IntPtr.Zero;
+            public int dwUIChoice = 2;          // WTD_UI_NONE
+            public int fdwRevocationChecks = 0; // WTD_REVOKE_NONE
+            public int dwUnionChoice = 1;       // WTD_CHOICE_FILE
+            public IntPtr pFile;
+            public int dwStateAction = 0;       // WTD_STATEACTION_IGNORE
+            public IntPtr hWVTStateData = IntPtr.Zero;
+            public IntPtr pwszURLReference = IntPtr.Zero;
+            public int dwProvFlags = 0;
+            public int dwUIContext = 0;
+        }
+
+        [DllImport("wintrust.dll", CharSet = CharSet.Unicode)]
+        private static extern int WinVerifyTrust(IntPtr hwnd, [MarshalAs(UnmanagedType.LPStruct)] Guid pgActionID, WinTrustData pWVTData);
 
     }
 }

@@ -218,8 +218,8 @@ namespace KBDMgr.IMController.Agents
             regValue = string.Empty;
             try
             {
-                // The 64-bit view is used here, while IsRegistryValueAvailable uses the default
-                // view, so on a 32-bit process the two may look at different keys.
+                // The 64-bit view is used here and in IsRegistryValueAvailable, so a 32-bit process
+                // reads the same key as a 64-bit one.
                 OpenKey = Microsoft.Win32.RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
                 if (OpenKey != null)
                 {
@@ -259,7 +259,7 @@ namespace KBDMgr.IMController.Agents
             try
             {
                 // Any exception is treated the same as a missing value.
-                using (RegistryKey OpenKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(registryNode))
+                using (RegistryKey OpenKey = Microsoft.Win32.RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64).OpenSubKey(registryNode))
                 {
                     if (OpenKey != null && OpenKey.GetValue(registryKey) != null)
                     {

@@ -193,7 +193,10 @@ namespace KBDMgr.IMController.Agents
             {
                 // A zero timeout polls without blocking. If the helper has not created the event
                 // yet, OpenExisting throws and the press is reported as not seen.
-                result = EventWaitHandle.OpenExisting(HotKeyPressedEventName).WaitOne(0, true);
+                using (EventWaitHandle pressedEvent = EventWaitHandle.OpenExisting(HotKeyPressedEventName))
+                {
+                    result = pressedEvent.WaitOne(0, true);
+                }
             }
             catch (WaitHandleCannotBeOpenedException ex)
             {
@@ -293,9 +296,10 @@ namespace KBDMgr.IMController.Agents
                             settingUDKType.value = userDefinedKeyType;
                             udkType.UDKSettingsList.Items.Add(settingUDKType);
 
-                            // A key whose values can't be read is left out of the list; its type
+                            // A key whose values can't be read, or that has no Action left (cleared
+                            // while it still had launch files), is left out of the list; its type
                             // setting is built but never added.
-                            if (GetUDKTypeRegistryValues(udkTypeRegPath, ref udkActionType, ref udkActionParam))
+                            if (GetUDKTypeRegistryValues(udkTypeRegPath, ref udkActionType, ref udkActionParam) && udkActionType != Int32.MaxValue)
                             {
                                 Setting settingActionType = new Setting();
                                 settingActionType.key = KBDManagerContractConstants.Get.UserDefinedKeyActionType;
@@ -399,10 +403,19 @@ namespace KBDMgr.IMController.Agents
                             }
                         }
                     }
+                    // Only the subkey is closed: the base key is a system key, which is never closed.
+                    if (reg != null)
+                    {
+                        reg.Close();
+                    }
                 }
             }
             catch (Exception ex)
             {
+                if (reg != null)
+                {
+                    reg.Close();
+                }
                 result = false;
             }
             return result;
@@ -437,10 +450,18 @@ namespace KBDMgr.IMController.Agents
                             result = true;
                         }
                     }
+                    if (reg != null)
+                    {
+                        reg.Close();
+                    }
                 }
             }
             catch (Exception ex)
             {
+                if (reg != null)
+                {
+                    reg.Close();
+                }
                 result = false;
             }
             return result;
@@ -635,7 +656,8 @@ namespace KBDMgr.IMController.Agents
 
             foreach (UDKType udkType in udkTypeList.Items)
             {
-                UpdateUDKType(udkType, launchFileInfo);
+                // Any key that fails to update makes the whole update report failure.
+                result = UpdateUDKType(udkType, launchFileInfo) && result;
             }
             return result;
         }
@@ -817,7 +839,8 @@ namespace KBDMgr.IMController.Agents
                 // Every call adds a new braced GUID subkey, so the same file can be stored twice
                 // unless IsLaunchAppFileExist is checked first.
                 string appRegPath = appLaunchFileRegPath + "\\" + guid.ToString("B");
-                if (UpdateUDKFileRegistry(appRegPath, launchAppInfo))
+                result = UpdateUDKFileRegistry(appRegPath, launchAppInfo);
+                if (result)
                 {
                     _launchFilInfo.DisplayName = launchAppInfo.DisplayName;
                     _launchFilInfo.FileID = guid.ToString("B");
@@ -903,8 +926,8 @@ namespace KBDMgr.IMController.Agents
                 reg = Registry.CurrentUser.OpenSubKey(KBDMgrUDKRegistryNode + "\\" + type, true);
                 if (reg != null)
                 {
-                    // Throws when LaunchAppFile is missing, which turns the result into false.
-                    reg.DeleteSubKeyTree("LaunchAppFile");
+                    // A missing LaunchAppFile leaves nothing to delete.
+                    reg.DeleteSubKeyTree("LaunchAppFile", false);
                 }
                 if (reg != null)
                 {
@@ -952,10 +975,9 @@ namespace KBDMgr.IMController.Agents
                     reg = Registry.CurrentUser.OpenSubKey(KBDMgrUDKRegistryNode + "\\" + type, true);
                     if (reg != null)
                     {
-                        // DeleteValue throws if either value is missing, which makes the result
-                        // false.
-                        reg.DeleteValue(ActionKey);
-                        reg.DeleteValue(ParameterKey);
+                        // Either value may already be missing, which leaves nothing to delete.
+                        reg.DeleteValue(ActionKey, false);
+                        reg.DeleteValue(ParameterKey, false);
                     }
                     if (reg != null)
                     {
@@ -1050,9 +1072,9 @@ namespace KBDMgr.IMController.Agents
             List<byte> virtualKeyListString = new List<byte>();
             try
             {
-                // Input is decimal codes separated by single spaces; a bad token ends the loop,
-                // leaving the bytes gathered before it.
-                string[] keyArry = keySequence.Split(' ');
+                // Input is decimal codes separated by spaces; a bad token empties the list, so no
+                // truncated sequence is stored.
+                string[] keyArry = keySequence.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
                 foreach (string key in keyArry)
                 {                   
                     // Only the low byte of each decimal code is kept (little-endian on Windows),
@@ -1063,6 +1085,7 @@ namespace KBDMgr.IMController.Agents
             }
             catch(Exception ex)
             {
+                virtualKeyListString.Clear();
             }
 
             return virtualKeyListString;

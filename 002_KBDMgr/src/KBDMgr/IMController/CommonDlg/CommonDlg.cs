@@ -122,6 +122,7 @@ namespace KBDMgr.IMController.CommonDlg
                 _selectedFileInfo.FilePath = dlgFileInfo.FullName;
             }
 
+            objDlg.Dispose();
             return retDialogResult;
         }
 

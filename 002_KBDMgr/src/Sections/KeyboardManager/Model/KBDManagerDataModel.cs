@@ -529,6 +529,8 @@ namespace Sections.KeyboardManager.Model
                 // starting at the same moment can both get past this check.
                 if (_bFnLockMonitorRunning) return;
                 _bFnLockMonitorRunning = true;
+                // A stop signalled by an earlier run that nobody waited for is dropped.
+                _monitorForFnLockStopped.Reset();
 
                 _cancellationForFnLockMonitor = new CancellationTokenSource();
 
@@ -550,14 +552,18 @@ namespace Sections.KeyboardManager.Model
                     KBDManagerSettingsResponse settingsResponse = new KBDManagerSettingsResponse();
                     // Each signal re-reads the changed settings and pushes them into the shared
                     // instance and the UI; the loop ends only once the token source is cancelled.
-                    while (false == _cancellationForFnLockMonitor.IsCancellationRequested)
+                    // The handle is closed however the loop ends.
+                    using (EventFnLock)
                     {
-                        // WaitOne has no timeout, so cancellation is only noticed after the next
-                        // Fn-lock signal; until then the loop stays blocked on this call.
-                        if (EventFnLock.WaitOne())
+                        while (false == _cancellationForFnLockMonitor.IsCancellationRequested)
                         {
-                            settingsResponse = _imController.CreateResponseOnSettingsChange();
-                            IntermediateResponseHandler(settingsResponse);
+                            // The stop event set by StopLongTimeAndIntermediateRequest also wakes the
+                            // wait, so cancellation is noticed without another Fn-lock signal.
+                            if (WaitHandle.WaitAny(new WaitHandle[] { EventFnLock, _stopIntermediateResponseRequestEvent }) == 0)
+                            {
+                                settingsResponse = _imController.CreateResponseOnSettingsChange();
+                                IntermediateResponseHandler(settingsResponse);
+                            }
                         }
                     }
                 }
@@ -582,6 +588,8 @@ namespace Sections.KeyboardManager.Model
 		{
 			if (_bApplicationDialogRunning) return;
 			_bApplicationDialogRunning = true;
+			// A stop signalled by an earlier dialog that nobody waited for is dropped.
+			_openApplicationSelectDialogStopped.Reset();
 
 			// cancel if still running
 	        if (_cancellationForApplicationSelectDialog != null)
@@ -692,8 +700,7 @@ namespace Sections.KeyboardManager.Model
             }
 
             // Blocks the calling thread until each long-running operation signals it has ended.
-            // For the Fn-lock monitor, that happens only after one more Fn-lock signal wakes its
-            // WaitOne.
+            // The Fn-lock monitor is woken by the stop event set above.
             if (_bApplicationDialogRunning)
             {
                 _openApplicationSelectDialogStopped.WaitOne();

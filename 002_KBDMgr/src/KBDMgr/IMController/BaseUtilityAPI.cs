@@ -319,15 +319,15 @@ namespace KBDMgr.IMController
                     rtnCode = BaseUtilErrorCode.DLL_NOT_FOUND;
                     goto EXIT;
                 }
-                LFPGETFNSTATE LFCapability = (LFPGETFNSTATE)GetBaseUtilityAPIAddress(strPath, BASEUTILAPI_GETFNSTATE, typeof(LFPGETFNSTATE));
-                if (LFCapability == null)
+                LFPGETFNSTATE LFGetFnState = (LFPGETFNSTATE)GetBaseUtilityAPIAddress(strPath, BASEUTILAPI_GETFNSTATE, typeof(LFPGETFNSTATE));
+                if (LFGetFnState == null)
                 {
                     rtnCode = BaseUtilErrorCode.DLL_METHOD_NOT_FOUND;
                     goto EXIT;
                 }
                 // The native call writes the state directly into the caller's variable, even when
                 // it reports failure.
-                if (LFCapability(ref state))
+                if (LFGetFnState(ref state))
                 {
                     rtnCode = BaseUtilErrorCode.SUCCESS;
                 }

@@ -274,10 +274,10 @@ namespace KBDMgr.IMController
                             && UserDefinedKeyAgent.Instance.CurrentUDKType != null)
                         {
                             string SelectDialogType = RequestType.value;
-                            string udkType1 = udkLaunchFileTypeSetting.value;
+                            string udkTypeValue = udkLaunchFileTypeSetting.value;
                             string actionType = UserDefinedKeyAgent.Instance.ActionType;
 
-                            InvokeFileOrAppSelectorDialogProc(SelectDialogType, udkType1, actionType);
+                            InvokeFileOrAppSelectorDialogProc(SelectDialogType, udkTypeValue, actionType);
                         }
                     }                     
                 }

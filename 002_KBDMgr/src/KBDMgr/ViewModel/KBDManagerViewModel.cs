@@ -951,7 +951,7 @@ namespace KBDMgr.ViewModel
             }
         }
 
-        private int _selectedAdvancedSDKIndex;
+        private int _selectedAdvancedUDKIndex;
         /// <summary>
         /// Index i selects the key with ID i + 1, so index 0 is ID 1. A change notification is
         /// raised even when the value is unchanged.
@@ -960,13 +960,13 @@ namespace KBDMgr.ViewModel
         {
             get
             {
-                return _selectedAdvancedSDKIndex;
+                return _selectedAdvancedUDKIndex;
             }
             set
             {
-                if (_selectedAdvancedSDKIndex != value)
+                if (_selectedAdvancedUDKIndex != value)
                 {
-                    _selectedAdvancedSDKIndex = value;
+                    _selectedAdvancedUDKIndex = value;
                     AdvancedUDK = UDKList.FirstOrDefault(i => i.UserDefinedKey == value + 1);
                 }
                 OnPropertyChanged("SelectedAdvancedUDKIndex");
@@ -1308,15 +1308,15 @@ namespace KBDMgr.ViewModel
             {
                 if (UDKList.FirstOrDefault(j => j.UserDefinedKey == (int)i) == null)
                 {
-                    UserDefinedKeyInfoViewModel uDKInfoItem2 = new UserDefinedKeyInfoViewModel();
+                    UserDefinedKeyInfoViewModel placeholderItem = new UserDefinedKeyInfoViewModel();
 
-                    uDKInfoItem2.UpdatedOngoing = true;
-                    uDKInfoItem2.UserDefinedKey = (int)i;
-                    uDKInfoItem2.SelectedUserDefinedKeyActionType = -1;
+                    placeholderItem.UpdatedOngoing = true;
+                    placeholderItem.UserDefinedKey = (int)i;
+                    placeholderItem.SelectedUserDefinedKeyActionType = -1;
 
-                    uDKInfoItem2.UpdatedOngoing = false;
+                    placeholderItem.UpdatedOngoing = false;
 
-                    _uDKList.Add(uDKInfoItem2);
+                    _uDKList.Add(placeholderItem);
                 }
             }
             // This is the same instance, so the assignment only raises the change notification.
@@ -1353,24 +1353,24 @@ namespace KBDMgr.ViewModel
         private UserDefinedKeyInfoViewModel GetAlreadyDefinedUDK(ref int selectedIndex)
         {
             UserDefinedKeyInfoViewModel info = null;
-            UserDefinedKeyInfoViewModel udk1 = UDKList.FirstOrDefault(i => i.UserDefinedKey == (int)UserDefinedKeyTypeEnum.USER_DEFINED_KEY_CTRL);
-            if (udk1.SelectedUserDefinedKeyActionType != -1)
+            UserDefinedKeyInfoViewModel ctrlUDK = UDKList.FirstOrDefault(i => i.UserDefinedKey == (int)UserDefinedKeyTypeEnum.USER_DEFINED_KEY_CTRL);
+            if (ctrlUDK.SelectedUserDefinedKeyActionType != -1)
             {
-                info = udk1;
+                info = ctrlUDK;
                 selectedIndex = 1;
                 return info;
             }
-            UserDefinedKeyInfoViewModel udk2 = UDKList.FirstOrDefault(i => i.UserDefinedKey == (int)UserDefinedKeyTypeEnum.USER_DEFINED_KEY_ALT);
-            if (udk2.SelectedUserDefinedKeyActionType != -1)
+            UserDefinedKeyInfoViewModel altUDK = UDKList.FirstOrDefault(i => i.UserDefinedKey == (int)UserDefinedKeyTypeEnum.USER_DEFINED_KEY_ALT);
+            if (altUDK.SelectedUserDefinedKeyActionType != -1)
             {
-                info = udk2;
+                info = altUDK;
                 selectedIndex = 2;
                 return info;
             }
-            UserDefinedKeyInfoViewModel udk3 = UDKList.FirstOrDefault(i => i.UserDefinedKey == (int)UserDefinedKeyTypeEnum.USER_DEFINED_KEY_SHIFT);
-            if (udk3.SelectedUserDefinedKeyActionType != -1)
+            UserDefinedKeyInfoViewModel shiftUDK = UDKList.FirstOrDefault(i => i.UserDefinedKey == (int)UserDefinedKeyTypeEnum.USER_DEFINED_KEY_SHIFT);
+            if (shiftUDK.SelectedUserDefinedKeyActionType != -1)
             {
-                info = udk3;
+                info = shiftUDK;
                 selectedIndex = 3;
                 return info;
             }

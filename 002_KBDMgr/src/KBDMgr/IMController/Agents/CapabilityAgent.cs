@@ -33,62 +33,62 @@ namespace KBDMgr.IMController.Agents
                 // state this call fills in.
                 kbdCapabilityAgent.GetCapability();
 
-                Capability cap1 = new Capability();
-                cap1.key = KBDManagerContractConstants.Get.PrimaryFunction;
+                Capability capPrimaryFunction = new Capability();
+                capPrimaryFunction.key = KBDManagerContractConstants.Get.PrimaryFunction;
                 // Convert.ToString of a bool gives "True" or "False", which is the string format
                 // every capability value uses.
-                cap1.value = Convert.ToString(kbdCapabilityAgent.PrimaryFunction);
+                capPrimaryFunction.value = Convert.ToString(kbdCapabilityAgent.PrimaryFunction);
 
-                Capability cap2 = new Capability();
-                cap2.key = KBDManagerContractConstants.Get.FnStickKey;
-                cap2.value = Convert.ToString(kbdCapabilityAgent.FnSticky);
+                Capability capFnStickKey = new Capability();
+                capFnStickKey.key = KBDManagerContractConstants.Get.FnStickKey;
+                capFnStickKey.value = Convert.ToString(kbdCapabilityAgent.FnSticky);
 
-                Capability cap3 = new Capability();
-                cap3.key = KBDManagerContractConstants.Get.FnLock;
-                cap3.value = Convert.ToString(kbdCapabilityAgent.FnLock);
+                Capability capFnLock = new Capability();
+                capFnLock.key = KBDManagerContractConstants.Get.FnLock;
+                capFnLock.value = Convert.ToString(kbdCapabilityAgent.FnLock);
 
-                Capability cap4 = new Capability();
-                cap4.key = KBDManagerContractConstants.Get.UserDefinedKey;
-                cap4.value = Convert.ToString(kbdCapabilityAgent.UserDefinedKey);
+                Capability capUserDefinedKey = new Capability();
+                capUserDefinedKey.key = KBDManagerContractConstants.Get.UserDefinedKey;
+                capUserDefinedKey.value = Convert.ToString(kbdCapabilityAgent.UserDefinedKey);
 
-                Capability cap5 = new Capability();
-                cap5.key = KBDManagerContractConstants.Get.KeyboardMap;
+                Capability capKeyboardMap = new Capability();
+                capKeyboardMap.key = KBDManagerContractConstants.Get.KeyboardMap;
                 // The KeyboardMap key carries the FnHiddenKey value.
-                cap5.value = Convert.ToString(kbdCapabilityAgent.FnHiddenKey);
+                capKeyboardMap.value = Convert.ToString(kbdCapabilityAgent.FnHiddenKey);
 
-                Capability cap6 = new Capability();
-                cap6.key = KBDManagerContractConstants.Get.FnCtrlSwap;
-                cap6.value = Convert.ToString(kbdCapabilityAgent.FnCtrlSwap);
+                Capability capFnCtrlSwap = new Capability();
+                capFnCtrlSwap.key = KBDManagerContractConstants.Get.FnCtrlSwap;
+                capFnCtrlSwap.value = Convert.ToString(kbdCapabilityAgent.FnCtrlSwap);
 
-                Capability cap7 = new Capability();
-                cap7.key = KBDManagerContractConstants.Get.KbdHiddenKeyBackLight;
-                cap7.value = Convert.ToString(kbdCapabilityAgent.KbdHiddenKeyBackLight);
+                Capability capHiddenKeyBackLight = new Capability();
+                capHiddenKeyBackLight.key = KBDManagerContractConstants.Get.KbdHiddenKeyBackLight;
+                capHiddenKeyBackLight.value = Convert.ToString(kbdCapabilityAgent.KbdHiddenKeyBackLight);
 
-                Capability cap8 = new Capability();
-                cap8.key = KBDManagerContractConstants.Get.KbdHiddenKeyMagnifier;
-                cap8.value = Convert.ToString(kbdCapabilityAgent.KbdHiddenKeyMagnifier);
+                Capability capHiddenKeyMagnifier = new Capability();
+                capHiddenKeyMagnifier.key = KBDManagerContractConstants.Get.KbdHiddenKeyMagnifier;
+                capHiddenKeyMagnifier.value = Convert.ToString(kbdCapabilityAgent.KbdHiddenKeyMagnifier);
 
-                Capability cap9 = new Capability();
-                cap9.key = KBDManagerContractConstants.Get.KbdHiddenKeyPrivacyFilter;
-                cap9.value = Convert.ToString(kbdCapabilityAgent.KbdHiddenKeyPrivacyFilter);
+                Capability capHiddenKeyPrivacyFilter = new Capability();
+                capHiddenKeyPrivacyFilter.key = KBDManagerContractConstants.Get.KbdHiddenKeyPrivacyFilter;
+                capHiddenKeyPrivacyFilter.value = Convert.ToString(kbdCapabilityAgent.KbdHiddenKeyPrivacyFilter);
 
-                Capability cap10 = new Capability();
-                cap10.key = KBDManagerContractConstants.Get.KbdHiddenKeyPerformanceMode;
-                cap10.value = Convert.ToString(kbdCapabilityAgent.KbdHiddenKeyPerformanceMode);
+                Capability capHiddenKeyPerformanceMode = new Capability();
+                capHiddenKeyPerformanceMode.key = KBDManagerContractConstants.Get.KbdHiddenKeyPerformanceMode;
+                capHiddenKeyPerformanceMode.value = Convert.ToString(kbdCapabilityAgent.KbdHiddenKeyPerformanceMode);
 
                 // Items are added in this order on purpose: the four hidden key entries first,
                 // then primary function, sticky, Fn lock, user defined key, keyboard map and
                 // Fn/Ctrl swap; consumers that read by position depend on it.
-                list.Items.Add(cap7);
-                list.Items.Add(cap8);
-                list.Items.Add(cap9);
-                list.Items.Add(cap10);
-                list.Items.Add(cap1);
-                list.Items.Add(cap2);
-                list.Items.Add(cap3);
-                list.Items.Add(cap4);
-                list.Items.Add(cap5);
-                list.Items.Add(cap6);
+                list.Items.Add(capHiddenKeyBackLight);
+                list.Items.Add(capHiddenKeyMagnifier);
+                list.Items.Add(capHiddenKeyPrivacyFilter);
+                list.Items.Add(capHiddenKeyPerformanceMode);
+                list.Items.Add(capPrimaryFunction);
+                list.Items.Add(capFnStickKey);
+                list.Items.Add(capFnLock);
+                list.Items.Add(capUserDefinedKey);
+                list.Items.Add(capKeyboardMap);
+                list.Items.Add(capFnCtrlSwap);
                 capabilityResponse.List = list;
             }
             catch (Exception)

@@ -133,8 +133,8 @@ namespace KBDMgr.IMController.Agents
         private bool IsDigitalSignatureAvailable(string filePath, ref string commonName)
         {
             bool bResult = false;
-            char[] delimiters1 = new char[] { ',' };
-            char[] delimiters2 = new char[] { '=' };
+            char[] partDelimiters = new char[] { ',' };
+            char[] nameValueDelimiters = new char[] { '=' };
             try
             {
                 // CreateFromSignedFile only reads the embedded certificate, so the signature is
@@ -146,18 +146,18 @@ namespace KBDMgr.IMController.Agents
                 }
                 // CreateFromSignedFile throws for unsigned files, and that exception becomes a
                 // false result. Splitting on ',' breaks a quoted name that contains a comma.
-                string[] infoS1 = X509Certificate.CreateFromSignedFile(filePath).Subject.Split(delimiters1);
-                foreach (string info1 in infoS1)
+                string[] subjectParts = X509Certificate.CreateFromSignedFile(filePath).Subject.Split(partDelimiters);
+                foreach (string subjectPart in subjectParts)
                 {
                     // Any part containing "CN=" matches; the first match found wins.
-                    if (info1.IndexOf("CN=") != -1)
+                    if (subjectPart.IndexOf("CN=") != -1)
                     {
-                        string[] infoS2 = info1.Split(delimiters2);
-                        if (infoS2.Length >= 2)
+                        string[] nameValue = subjectPart.Split(nameValueDelimiters);
+                        if (nameValue.Length >= 2)
                         {
                             // Only the text between the first and second '=' is kept; for example
                             // "CN=A=B" yields "A".
-                            commonName = infoS2[1];
+                            commonName = nameValue[1];
                             bResult = true;
                             break;
                         }
@@ -186,13 +186,13 @@ namespace KBDMgr.IMController.Agents
         //a method to caculate the SHA256 for a non-trusted file.
         private Byte[] GetSHA256Hash(string filePath)
         {
-            using (SHA256 SHA256 = SHA256.Create())
+            using (SHA256 sha256 = SHA256.Create())
             {
                 using (System.IO.FileStream fileStream = System.IO.File.OpenRead(filePath))
                 {
                     // Returns 32 bytes. The stream and the hasher are both disposed before the
                     // result reaches the caller.
-                    return SHA256.ComputeHash(fileStream);
+                    return sha256.ComputeHash(fileStream);
                 }
             }
         }

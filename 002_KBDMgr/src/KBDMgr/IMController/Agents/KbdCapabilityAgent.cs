@@ -209,14 +209,14 @@ namespace KBDMgr.IMController.Agents
                 var kbdTopRow = ((kbdVersion & KBDVERSION_CS16) == 0) ? false : true;
                 // A version of exactly 0 counts as retro: UDK and Fn/Ctrl swap are allowed, but
                 // top-row Fn features and the hidden Fn are not.
-                var kbdRetro2 = (kbdVersion == KBDVERSION_RETRO) ? true : false;
-                var kbdCS16 = kbdTopRow | kbdRetro2;
+                var kbdRetro = (kbdVersion == KBDVERSION_RETRO) ? true : false;
+                var kbdCS16 = kbdTopRow | kbdRetro;
 
                 // When the top row flag is off, the three top-row capabilities keep their earlier
                 // values (false from the constructor).
                 if (bTopRow)
                 {
-                    if (!kbdRetro2)
+                    if (!kbdRetro)
                     {
                         fnStateAgent.GetFnCapability();
                         _primaryFunctionCapabilty = fnStateAgent.FnPrimaryFunctionCapability;

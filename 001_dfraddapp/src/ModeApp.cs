@@ -184,8 +184,7 @@ namespace dfraddapp
         {
             // List controls show the app name through this. It returns null while AppName is
             // unset.
-            string retstring = AppName;
-            return retstring;
+            return AppName;
         } //ToString
 
         /// <summary>

@@ -255,7 +255,7 @@ namespace KBDMgr.IMController
                 bool bResult = LFCapability(ref capabilityBit);
                 // Bit 0x4 decides the capability; the flag is written even when the call fails,
                 // e.g. capabilityBit 0x6 gives true, 0x3 gives false.
-                bCapability = ((capabilityBit & 0x4) == 0x4) ? true : false;
+                bCapability = (capabilityBit & 0x4) == 0x4;
                 if (bResult)
                 {
                     rtnCode = BaseUtilErrorCode.SUCCESS;

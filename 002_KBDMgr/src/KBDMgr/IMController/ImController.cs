@@ -159,8 +159,7 @@ namespace KBDMgr.IMController
 
         public CommonResponse StartSpecialKeyMonitor()
         {
-            int result = 0;
-            result = _userDefinedKeyAgent.StartSpecialKeyMonitor();
+            int result = _userDefinedKeyAgent.StartSpecialKeyMonitor();
             // Nonzero from the agent maps to SuccessStatus (0), and the raw agent result is passed
             // back in Result.
             return CreateSetResponse(result != 0 ? SuccessStatus : FailStatus, false, result.ToString());
@@ -273,11 +272,7 @@ namespace KBDMgr.IMController
                         if (UserDefinedKeyAgent.Instance.ActionType != null
                             && UserDefinedKeyAgent.Instance.CurrentUDKType != null)
                         {
-                            string SelectDialogType = RequestType.value;
-                            string udkTypeValue = udkLaunchFileTypeSetting.value;
-                            string actionType = UserDefinedKeyAgent.Instance.ActionType;
-
-                            InvokeFileOrAppSelectorDialogProc(SelectDialogType, udkTypeValue, actionType);
+                            InvokeFileOrAppSelectorDialogProc(RequestType.value, udkLaunchFileTypeSetting.value, UserDefinedKeyAgent.Instance.ActionType);
                         }
                     }                     
                 }
@@ -432,31 +427,29 @@ namespace KBDMgr.IMController
         /// <summary>
         /// set primary fnction status
         /// </summary>
-        private void SetPrimaryFunction(string SetValue, ref bool bRebootRequired)
+        private void SetPrimaryFunction(string setValue, ref bool bRebootRequired)
         {
             // Any value other than the Select constant turns the primary function off.
-            bool setValue = SetValue.Equals(KBDManagerContractConstants.Get.Select) ? true : false;
-            _baseUtilityAgent.SelectPrimaryFunction(setValue, ref bRebootRequired);
+            _baseUtilityAgent.SelectPrimaryFunction(setValue.Equals(KBDManagerContractConstants.Get.Select), ref bRebootRequired);
         }
 
         private void SetFnStickKey(string setValue, ref bool bRebootRequired)
         {
             // Only the exact string "True" enables; any other value disables. Needs no restart, so
             // the reboot flag that an earlier setting set is kept.
-            _baseUtilityAgent.EnableFnSticky(setValue == "True" ? true : false);
+            _baseUtilityAgent.EnableFnSticky(setValue == "True");
         }
 
         private void SetFnLock(string setValue, ref bool bRebootRequired)
         {
-            _baseUtilityAgent.LockFnLock(setValue == "True" ? true : false);
+            _baseUtilityAgent.LockFnLock(setValue == "True");
         }
 
         private void SetFnKeyLocation(string setValue, ref bool bRebootRequired)
         {
             // Exact "True" comparison, matching the "True"/"False" text that GetFnCtrlSwapSetting
             // reports.
-            bool SetBoolValue = setValue == "True" ? true : false;
-            _baseUtilityAgent.SetFnKeyLocation(SetBoolValue, ref bRebootRequired);
+            _baseUtilityAgent.SetFnKeyLocation(setValue == "True", ref bRebootRequired);
         }
 
         private void SetUDKTypeList(UDKTypeList udkTypeList)

@@ -103,7 +103,7 @@ namespace KBDMgr.View
             var value = GetWindowLong(hwnd, GWL_STYLE);
             // This runs in SourceInitialized, the first point at which the window handle exists,
             // so the style change applies before the window is shown.
-            SetWindowLong(hwnd, GWL_STYLE, (int)(value & ~WS_MAXIMIZEBOX));  // Disables Maximize Button
+            SetWindowLong(hwnd, GWL_STYLE, value & ~WS_MAXIMIZEBOX);  // Disables Maximize Button
             if (_type == ContentDialogType.SwapFnCtrlConfirmDialog)
             {
                 // Focus is also set in Loaded, because focus set here may not stay once the window

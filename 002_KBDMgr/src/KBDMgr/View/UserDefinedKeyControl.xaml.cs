@@ -116,7 +116,6 @@ namespace KBDMgr.View
         }
         private void GetCtrlHandles(DependencyObject parent, ref List<DependencyObject> objects)
         {
-            string className = parent.GetType().Name;
             // When the element tree is walked, the element named InvokeText is captured as the
             // key-combination box.
             if ((parent.GetValue(FrameworkElement.NameProperty) ?? "").Equals("InvokeText")) // get the value of the property
@@ -227,7 +226,7 @@ namespace KBDMgr.View
             {
                 return;
             }
-            if (IsSpecialKey((int)key))
+            if (IsSpecialKey(key_value))
             {
                 return;
             }
@@ -260,14 +259,14 @@ namespace KBDMgr.View
                 else if (text == string.Empty)
                 {
                     InvokeText.Text = key_text;
-                    keyInfo.KeySequenceByID = ((int)key).ToString();
+                    keyInfo.KeySequenceByID = key_value.ToString();
                 }
                 else
                 {
                     // For example, pressing A after "ControlKey" gives "ControlKey+A" and "17"
                     // gives "17 65".
                     InvokeText.Text += "+" + key_text;
-                    keyInfo.KeySequenceByID = keyInfo.KeySequenceByID + " " + ((int)key).ToString();
+                    keyInfo.KeySequenceByID = keyInfo.KeySequenceByID + " " + key_value.ToString();
                 }
             }
             // A second check clears any signal that arrived while this key was being handled, so

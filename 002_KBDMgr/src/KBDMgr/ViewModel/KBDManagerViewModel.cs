@@ -1306,12 +1306,12 @@ namespace KBDMgr.ViewModel
             // placeholders existing.
             for (int i = 0; i < (int)UserDefinedKeyTypeEnum.MAX; ++i)
             {
-                if (UDKList.FirstOrDefault(j => j.UserDefinedKey == (int)i) == null)
+                if (UDKList.FirstOrDefault(j => j.UserDefinedKey == i) == null)
                 {
                     UserDefinedKeyInfoViewModel placeholderItem = new UserDefinedKeyInfoViewModel();
 
                     placeholderItem.UpdatedOngoing = true;
-                    placeholderItem.UserDefinedKey = (int)i;
+                    placeholderItem.UserDefinedKey = i;
                     placeholderItem.SelectedUserDefinedKeyActionType = -1;
 
                     placeholderItem.UpdatedOngoing = false;
@@ -1327,9 +1327,8 @@ namespace KBDMgr.ViewModel
 
             // The advanced selection is the first assigned key among Ctrl, Alt and Shift, in
             // that order. If none is assigned, Ctrl at index 0 is used.
-            UserDefinedKeyInfoViewModel result = null;
             int selectedIndex = 0;
-            result = GetAlreadyDefinedUDK(ref selectedIndex);
+            UserDefinedKeyInfoViewModel result = GetAlreadyDefinedUDK(ref selectedIndex);
             if (null != result)
             {
                 AdvancedUDK = result;
@@ -1481,11 +1480,11 @@ namespace KBDMgr.ViewModel
 
             if (SelectedPrimaryFunction == PrimaryFunction.F1F12Function)
             {
-                enabled = (FnLockEnableButton == 0 ? true : false);
+                enabled = FnLockEnableButton == 0;
             }
             else
             {
-                enabled = (FnLockEnableButton == 0 ? false : true);
+                enabled = FnLockEnableButton != 0;
             }
 
 

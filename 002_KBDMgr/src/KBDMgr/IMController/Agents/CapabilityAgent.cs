@@ -153,7 +153,7 @@ namespace KBDMgr.IMController.Agents
             // the call does not return SUCCESS.
             if (BaseUtilityAPI.GetFunctionCapability(ref bResult) != BaseUtilErrorCode.SUCCESS)
             {
-                return bResult = false;
+                return false;
             }
             return bResult;
         }

@@ -61,11 +61,11 @@ namespace KBDMgr.IMController.Agents
             if (baseAgent.GetFunctionState(ref state))
             {
                 //Primary function state
-                FnPrimaryFunction = ((state & FNSTATE_PRIMARY_F1F12KEYS) > 0) ? true : false;
+                FnPrimaryFunction = (state & FNSTATE_PRIMARY_F1F12KEYS) > 0;
 
-                FnStickKey = ((state & FNSTATE_STICKY_ENABLED) > 0) ? true : false;
+                FnStickKey = (state & FNSTATE_STICKY_ENABLED) > 0;
 
-                FnLock = ((state & FNSTATE_FNLK_ON) > 0) ? true : false;
+                FnLock = (state & FNSTATE_FNLK_ON) > 0;
 
                 bResult = true;
             }
@@ -84,9 +84,9 @@ namespace KBDMgr.IMController.Agents
             if (baseAgent.GetFunctionState(ref state))
             {
                 //Primary function, sticky and Fn lock capabilities
-                FnPrimaryFunctionCapability = ((state & FNSTATECAPABILITY_PRIMARY) > 0) ? true : false;
-                FnStickKeyCapability = ((state & FNSTATECAPABILITY_STICKY) > 0) ? true : false;
-                FnLockCapability = ((state & FNSTATECAPABILITY_FNLK) > 0) ? true : false;
+                FnPrimaryFunctionCapability = (state & FNSTATECAPABILITY_PRIMARY) > 0;
+                FnStickKeyCapability = (state & FNSTATECAPABILITY_STICKY) > 0;
+                FnLockCapability = (state & FNSTATECAPABILITY_FNLK) > 0;
                 bResult = true;
             }
             return bResult;

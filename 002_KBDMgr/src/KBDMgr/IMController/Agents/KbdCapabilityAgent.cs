@@ -84,10 +84,10 @@ namespace KBDMgr.IMController.Agents
                     {
                         // Example: 0x60000 sets top row (0x20000) and UDK (0x40000) but not hidden
                         // Fn or Fn/Ctrl swap.
-                        var kbdTopRow = ((kbdVersion & KBDVERSIONEX_CS16_KBDTOPROW) != 0) ? true : false;
-                        var kbdHiddenFn = ((kbdVersion & KBDVERSIONEX_CS16_FNKEYHIDDEN_FN) != 0) ? true : false;
-                        var kbdUDK = ((kbdVersion & KBDVERSIONEX_CS16_USERDEFINEDKEY) != 0) ? true : false;
-                        var kbdFnAndCtrl = ((kbdVersion & KBDVERSIONEX_CS16_FNANDCTRL) != 0) ? true : false;
+                        var kbdTopRow = (kbdVersion & KBDVERSIONEX_CS16_KBDTOPROW) != 0;
+                        var kbdHiddenFn = (kbdVersion & KBDVERSIONEX_CS16_FNKEYHIDDEN_FN) != 0;
+                        var kbdUDK = (kbdVersion & KBDVERSIONEX_CS16_USERDEFINEDKEY) != 0;
+                        var kbdFnAndCtrl = (kbdVersion & KBDVERSIONEX_CS16_FNANDCTRL) != 0;
                         GetAllFeatureCapabilities(kbdVersion, kbdTopRow, kbdHiddenFn, kbdUDK, kbdFnAndCtrl);
                     }
                     else
@@ -206,10 +206,10 @@ namespace KBDMgr.IMController.Agents
             {
                 FnStateAgent fnStateAgent = new FnStateAgent();
                 // Top Row: sticky, lock, primary fn
-                var kbdTopRow = ((kbdVersion & KBDVERSION_CS16) == 0) ? false : true;
+                var kbdTopRow = (kbdVersion & KBDVERSION_CS16) != 0;
                 // A version of exactly 0 counts as retro: UDK and Fn/Ctrl swap are allowed, but
                 // top-row Fn features and the hidden Fn are not.
-                var kbdRetro = (kbdVersion == KBDVERSION_RETRO) ? true : false;
+                var kbdRetro = kbdVersion == KBDVERSION_RETRO;
                 var kbdCS16 = kbdTopRow | kbdRetro;
 
                 // When the top row flag is off, the three top-row capabilities keep their earlier

@@ -83,16 +83,16 @@ namespace KBDMgr.IMController.Agents
             if (baseAgent.GetKBDLayoutOptions(ref options))
             {
                 //KBD layout backlight sub bit field
-                KbdHiddenKeyBackLight = ((options & HIDDENKEY_BACKLIGHT_CAPABILITY) > 0) ? true : false;
+                KbdHiddenKeyBackLight = (options & HIDDENKEY_BACKLIGHT_CAPABILITY) > 0;
 
                 //KBD layout magnifier sub bit field
-                KbdHiddenKeyMaginifier = ((options & HIDDENKEY_MAGNIFIER_CAPABILITY) > 0) ? true : false;
+                KbdHiddenKeyMaginifier = (options & HIDDENKEY_MAGNIFIER_CAPABILITY) > 0;
 
                 //KBD layout privacyFilter sub bit field
-                KbdHiddenKeyPrivacyFilter = ((options & HIDDENKEY_PRIVACYFILTER_CAPABILITY) > 0) ? true : false;
+                KbdHiddenKeyPrivacyFilter = (options & HIDDENKEY_PRIVACYFILTER_CAPABILITY) > 0;
 
                 //KBD layout performance mode sub bit field
-                KbdHiddenKeyPerformanceMode = ((options & HIDDENKEY_PERFORMANCEMODE_CAPABILITY) > 0) ? true : false;
+                KbdHiddenKeyPerformanceMode = (options & HIDDENKEY_PERFORMANCEMODE_CAPABILITY) > 0;
 
                 bResult = true;
             }

@@ -1107,7 +1107,7 @@ namespace KBDMgr.IMController.Agents
                 foreach(string seq in seqArray)
                 {
                     int key = int.Parse(seq, System.Globalization.NumberStyles.HexNumber);
-                    sequence = sequence + Convert.ToInt32(key) + " ";
+                    sequence = sequence + key + " ";
                 }
                 sequence = sequence.Trim();
             }

@@ -74,11 +74,9 @@ namespace KBDMgr.IMController.CommonDlg
             objDlg.RestoreDirectory = true;
             objDlg.Multiselect = false;
 
-            IntPtr hwnd = new IntPtr();
-         
             // The foreground window becomes the owner so the dialog opens above whatever the user
             // is working in; if there is none, it opens unowned.
-            hwnd = GetForegroundWindow();
+            IntPtr hwnd = GetForegroundWindow();
 
             if (hwnd != IntPtr.Zero)
             {

@@ -62,13 +62,10 @@ namespace Sections.KeyboardManager.Model
             PrimaryFunctionControl = false;
             UserDefinedKeyControl = false;
 
-            CapabilityResponse response = null;
-
-            response = _imController.GetCapability();
+            CapabilityResponse response = _imController.GetCapability();
 
             // A null response counts as success with every capability off. The caller cannot tell
             // this apart from hardware that reports none.
-            if ((response == null) || (response.List == null)) return true;
             if ((response == null) || (response.List == null)) return true;
 
             foreach (var item in response.List.Items)
@@ -139,9 +136,7 @@ namespace Sections.KeyboardManager.Model
             // loaded instead of keeping the old ones.
             UserDefinedKeyList.Clear();
 
-            KBDManagerSettingsResponse response = null;            
-
-            response = _imController.GetKBDManagerSettings();
+            KBDManagerSettingsResponse response = _imController.GetKBDManagerSettings();
 
             if ((response == null) || (response.List == null)) return;
 
@@ -152,7 +147,7 @@ namespace Sections.KeyboardManager.Model
                 {
                     // Primary function is stored as the Select/UnSelect constants rather than a
                     // bool string, so any value other than Select reads as false.
-                    m_bPrimaryFunction = (item.value.Equals(KBDManagerContractConstants.Get.Select)) ? true : false;
+                    m_bPrimaryFunction = item.value.Equals(KBDManagerContractConstants.Get.Select);
                     continue;
                 }
                 if (item.key == KBDManagerContractConstants.Get.FnStickKey)
@@ -238,13 +233,12 @@ namespace Sections.KeyboardManager.Model
             Setting setting = new Setting();
 
             setting.key = KBDManagerContractConstants.Get.PrimaryFunction;
-            setting.value = (select == true) ? KBDManagerContractConstants.Get.Select : KBDManagerContractConstants.Get.UnSelect;
+            setting.value = select ? KBDManagerContractConstants.Get.Select : KBDManagerContractConstants.Get.UnSelect;
 
             kbdManagerSettingsRequest.List = new SettingList();
             kbdManagerSettingsRequest.List.Items.Add(setting);
 
-            CommonResponse response = null;
-            response = _imController.SetKBDManagerSettings(kbdManagerSettingsRequest);
+            CommonResponse response = _imController.SetKBDManagerSettings(kbdManagerSettingsRequest);
 
             if (response == null) return false;
 
@@ -253,14 +247,7 @@ namespace Sections.KeyboardManager.Model
 
         public async Task<bool> RestartMachine()
         {
-            KBDManagerSettingsRequest kbdManagerSettingsRequest = new KBDManagerSettingsRequest();
-            Setting setting = new Setting();
-
-            kbdManagerSettingsRequest.List = new SettingList();
-            kbdManagerSettingsRequest.List.Items.Add(setting);
-
-            CommonResponse response = null;
-            response = _imController.RestartMachine();
+            CommonResponse response = _imController.RestartMachine();
 
             if (response == null) return false;
 
@@ -290,8 +277,7 @@ namespace Sections.KeyboardManager.Model
             EndSpecialKeyMonitorRequest request = new EndSpecialKeyMonitorRequest();
             request.ProcessID = specialKeyMonitorProcessId;
 
-            CommonResponse response = null;
-            response = _imController.EndSpecialKeyMonitor(request);
+            CommonResponse response = _imController.EndSpecialKeyMonitor(request);
 
             if (response == null) return false;
 
@@ -300,14 +286,7 @@ namespace Sections.KeyboardManager.Model
 
         public async Task<bool> Initialize()
         {
-            KBDManagerSettingsRequest kbdManagerSettingsRequest = new KBDManagerSettingsRequest();
-            Setting setting = new Setting();
-
-            kbdManagerSettingsRequest.List = new SettingList();
-            kbdManagerSettingsRequest.List.Items.Add(setting);
-
-            CommonResponse response = null;
-            response = _imController.Initialize();
+            CommonResponse response = _imController.Initialize();
 
             if (response == null) return false;
 
@@ -325,8 +304,7 @@ namespace Sections.KeyboardManager.Model
             kbdManagerSettingsRequest.List = new SettingList();
             kbdManagerSettingsRequest.List.Items.Add(setting);
 
-            CommonResponse response = null;
-            response = _imController.SetKBDManagerSettings(kbdManagerSettingsRequest);
+            CommonResponse response = _imController.SetKBDManagerSettings(kbdManagerSettingsRequest);
 
             if (response == null) return false;
 
@@ -344,8 +322,7 @@ namespace Sections.KeyboardManager.Model
             kbdManagerSettingsRequest.List = new SettingList();
             kbdManagerSettingsRequest.List.Items.Add(setting);
 
-            CommonResponse response = null;
-            response = _imController.SetKBDManagerSettings(kbdManagerSettingsRequest);
+            CommonResponse response = _imController.SetKBDManagerSettings(kbdManagerSettingsRequest);
 
             if (response == null) return false;
 
@@ -363,8 +340,7 @@ namespace Sections.KeyboardManager.Model
             kbdManagerSettingsRequest.List = new SettingList();
             kbdManagerSettingsRequest.List.Items.Add(setting);
 
-            CommonResponse response = null;
-            response = _imController.SetKBDManagerSettings(kbdManagerSettingsRequest);
+            CommonResponse response = _imController.SetKBDManagerSettings(kbdManagerSettingsRequest);
 
             if (response == null) return false;
 
@@ -428,8 +404,7 @@ namespace Sections.KeyboardManager.Model
 			udkType.UDKFileList.Items.Add (setting);
 			kbdManagerSettingsRequest.UDKTypeList.Items.Add(udkType);
 
-			CommonResponse response = null;
-            response = _imController.DeleteUserDefinedKeyApplication(kbdManagerSettingsRequest);
+			CommonResponse response = _imController.DeleteUserDefinedKeyApplication(kbdManagerSettingsRequest);
 
 			if (response == null) return false;
 
@@ -483,8 +458,7 @@ namespace Sections.KeyboardManager.Model
 				kbdManagerSettingsRequest.UDKTypeList.Items.Add(udkType);
 			}
 
-            CommonResponse response = null;
-            response = _imController.SetKBDManagerSettings(kbdManagerSettingsRequest);
+            CommonResponse response = _imController.SetKBDManagerSettings(kbdManagerSettingsRequest);
 
             if (response == null) return false;
 
@@ -627,8 +601,7 @@ namespace Sections.KeyboardManager.Model
 
 			kbdManagerSettingsRequest.UDKTypeList.Items.Add(type);
 
-			KBDManagerSettingsResponse response = null;
-			response = _imController.SetKBDManagerSettingsLong(kbdManagerSettingsRequest);
+			KBDManagerSettingsResponse response = _imController.SetKBDManagerSettingsLong(kbdManagerSettingsRequest);
 
 			if (response != null && response.UDKTypeList != null) {
                 foreach (UDKType item in response.UDKTypeList.Items) 

@@ -19,9 +19,8 @@ namespace Evritra.Modern.Contracts.KBDManager
     {
       get
       {
-        KBDManagerContractConstants instance;
-        if ((instance = _contractConstants) != null)
-          return instance;
+        if (_contractConstants != null)
+          return _contractConstants;
         KBDManagerContractConstants managerContractConstants = new KBDManagerContractConstants();
         managerContractConstants.ContractName = "SystemManagement.KBDManager";
         managerContractConstants.ContractVersion = "1.0.0.0";
@@ -70,9 +69,8 @@ namespace Evritra.Modern.Contracts.KBDManager
         managerContractConstants.IntermediateDuration = "IntermediateResponseDuration";
         managerContractConstants.Select = "Select";
         managerContractConstants.UnSelect = "UnSelect";
-        KBDManagerContractConstants managerContractConstants1 = managerContractConstants;
         _contractConstants = managerContractConstants;
-        return managerContractConstants1;
+        return managerContractConstants;
       }
     }
 

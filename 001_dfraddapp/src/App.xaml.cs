@@ -23,7 +23,7 @@ namespace dfraddapp
             {
                 // A second copy alerts the running one with a broadcast message instead of opening
                 // its own window.
-                APInvoke.PostMessage((IntPtr)0xffff/* HWND_BROADCAST */,
+                APInvoke.PostMessage((IntPtr)APInvoke.HWND_BROADCAST,
                     APInvoke.WM_SMART_KEY_ADDAPP,
                     new IntPtr(0xcdcd),
                     new IntPtr(0xefef));

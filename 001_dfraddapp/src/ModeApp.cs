@@ -497,7 +497,7 @@ namespace dfraddapp
                     //AppPath
                     string appath = null;
                     // A missing value leaves AppPath null rather than failing the entry.
-                    if (Utillity.ReadRegistry(RegistryRoot.HKCU, subkey1path, "AppPath", ref appath))
+                    if (Utillity.ReadRegistry(RegistryRoot.HKCU, subkey1path, RegPath.apppathname, ref appath))
                     {
                         modeapp.AppPath = appath;
                     } //if
@@ -505,7 +505,7 @@ namespace dfraddapp
                     //WindowTitle
                     string winTitle = null;
                     // A missing WindowTitle leaves AppTitle null.
-                    if (Utillity.ReadRegistry(RegistryRoot.HKCU, subkey1path, "WindowTitle", ref winTitle))
+                    if (Utillity.ReadRegistry(RegistryRoot.HKCU, subkey1path, RegPath.appwndtitle, ref winTitle))
                     {
                         modeapp.AppTitle = winTitle;
                     } //if

@@ -20,7 +20,6 @@ namespace KBDMgr
     /// </summary>
     partial class Utillity
     {
-        private const int SW_RESTORE = 9;
         private const uint PROCESS_QUERY_LIMITED_INFORMATION = 0x1000;
         private const int APPMODEL_ERROR_NO_APPLICATION = 15703;
         private const uint SHGFI_ICON = 0x100;
@@ -79,7 +78,7 @@ namespace KBDMgr
                 {
                     if (APInvoke.IsIconic(process.MainWindowHandle))
                     {
-                        APInvoke.ShowWindow(process.MainWindowHandle, SW_RESTORE);
+                        APInvoke.ShowWindow(process.MainWindowHandle, APInvoke.SW_RESTORE);
                     }
                     APInvoke.SetForegroundWindow(process.MainWindowHandle);
                 }

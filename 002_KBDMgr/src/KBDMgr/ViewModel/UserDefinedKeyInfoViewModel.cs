@@ -3,6 +3,7 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Threading.Tasks;
 using Sections.KeyboardManager.Model;
+using KBDMgr.IMController.CommonDlg;
 
 using Evritra.Modern.Contracts.KBDManager;
 
@@ -138,12 +139,12 @@ namespace KBDMgr.ViewModel
 					this._actionSelections.Add(KBDMgr.Properties.Resources.LaunchApplicationSelection);
 					this._actionSelections.Add(KBDMgr.Properties.Resources.OpenWebSiteSelection);
 
-					// Worked count: key 0 gets five entries, key 1 four, and key 2 three, as it
-					// has neither key sequence nor text.
-					if (value == 0)
+					// Worked count: keys 1 and 3 get four entries and key 2 three, as it has
+					// neither key sequence nor text; key 0 returned above with none.
+					if (value == (int)UserDefinedKeyTypeEnum.USER_DEFINED_KEY)
 						this._actionSelections.Add(KBDMgr.Properties.Resources.InvokeKeySequenceSelection);
 
-					if (value != 2)
+					if (value != (int)UserDefinedKeyTypeEnum.USER_DEFINED_KEY_ALT)
 						this._actionSelections.Add(KBDMgr.Properties.Resources.EnterTextSelection);
 
 					this.OnPropertyChanged("ActionSelections");
@@ -163,11 +164,11 @@ namespace KBDMgr.ViewModel
 		{
 			get
 			{
-				// For keys 1 and 3, stored values of 2 and above are shown one higher, so 2
-				// becomes 3.
-				if (UserDefinedKey == 1 || UserDefinedKey == 3)
+				// For the Ctrl and Shift keys, stored values from SEND_KEY_SEQUENCE on are shown one
+				// higher, so 2 becomes 3.
+				if (UserDefinedKey == (int)UserDefinedKeyTypeEnum.USER_DEFINED_KEY_CTRL || UserDefinedKey == (int)UserDefinedKeyTypeEnum.USER_DEFINED_KEY_SHIFT)
 				{
-					if (_selectedUserDefinedKeyActionType >= 2)
+					if (_selectedUserDefinedKeyActionType >= (int)UserDefinedKeyOptionEnum.SEND_KEY_SEQUENCE)
 						return _selectedUserDefinedKeyActionType + 1;
 				}
 				return _selectedUserDefinedKeyActionType;
@@ -411,11 +412,11 @@ namespace KBDMgr.ViewModel
 			{
 				if (this.m_SelectApplicationCommand == null)
 				{
-					// The last argument is the DialogType to open: CommonFileOpen (1) here and
-					// AppSelector (0) below.
+					// The last argument is the DialogType to open: CommonFileOpen here and
+					// AppSelector below.
 					this.m_SelectApplicationCommand = new RelayCommand<int>((int param) =>
 					{
-						KBDManagerDataModel.Instance.OpenApplicationSelectDialog(param, IntPtr.Zero, 1);
+						KBDManagerDataModel.Instance.OpenApplicationSelectDialog(param, IntPtr.Zero, (int)DialogType.CommonFileOpen);
 					});
 				}
 
@@ -431,7 +432,7 @@ namespace KBDMgr.ViewModel
 				{
 					this.m_SelectAppSelectorCommand = new RelayCommand<int>((int param) =>
 					{
-						KBDManagerDataModel.Instance.OpenApplicationSelectDialog(param, IntPtr.Zero, 0);
+						KBDManagerDataModel.Instance.OpenApplicationSelectDialog(param, IntPtr.Zero, (int)DialogType.AppSelector);
 					});
 				}
 

@@ -156,7 +156,7 @@ namespace KBDMgr.IMController.Agents
                         int type = Int32.MaxValue;
                         string parameter = string.Empty;
                         // If UDK action is not LaunchApp
-                        if (GetUDKTypeRegistryValues(KBDMgrUDKRegistryNode + "\\" + param, ref type, ref parameter, false) == true && type != 0)
+                        if (GetUDKTypeRegistryValues(KBDMgrUDKRegistryNode + "\\" + param, ref type, ref parameter, false) == true && type != (int)UserDefinedKeyOptionEnum.LAUNCH_APPLICATION_FILE)
                         {
                             //Delete launch app files
                             DeleteAllLaunchAppFiles(param);

@@ -492,12 +492,12 @@ namespace dfraddapp
                     modeapp.AppName = s;
 
                     // Each app's values live one level below the row's registry path.
-                    string subkey1path = subkeypath + "\\" + s;
+                    string appsubkeypath = subkeypath + "\\" + s;
                     
                     //AppPath
                     string appath = null;
                     // A missing value leaves AppPath null rather than failing the entry.
-                    if (Utillity.ReadRegistry(RegistryRoot.HKCU, subkey1path, RegPath.apppathname, ref appath))
+                    if (Utillity.ReadRegistry(RegistryRoot.HKCU, appsubkeypath, RegPath.apppathname, ref appath))
                     {
                         modeapp.AppPath = appath;
                     } //if
@@ -505,7 +505,7 @@ namespace dfraddapp
                     //WindowTitle
                     string winTitle = null;
                     // A missing WindowTitle leaves AppTitle null.
-                    if (Utillity.ReadRegistry(RegistryRoot.HKCU, subkey1path, RegPath.appwndtitle, ref winTitle))
+                    if (Utillity.ReadRegistry(RegistryRoot.HKCU, appsubkeypath, RegPath.appwndtitle, ref winTitle))
                     {
                         modeapp.AppTitle = winTitle;
                     } //if

@@ -53,9 +53,9 @@ namespace KBDMgr
             // result is ignored: with no arguments or an unknown switch, View stays None and the
             // first visible tab opens.
             List<string> cmdargs = (Application.Current as App).CmdArgs;
-            KBDMgrCmdLineParser cmdArgs = new KBDMgrCmdLineParser();
-            cmdArgs.Parse(cmdargs);
-            _initialView = cmdArgs.View;
+            KBDMgrCmdLineParser cmdLineParser = new KBDMgrCmdLineParser();
+            cmdLineParser.Parse(cmdargs);
+            _initialView = cmdLineParser.View;
         }
 
         /// <summary>
